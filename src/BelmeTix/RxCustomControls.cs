@@ -11,7 +11,6 @@ using System.Xml.Serialization;
 using Xamarin.Forms;
 using XLabs;
 using XLabs.Forms.Controls;
-using XLabs.Forms.Mvvm;
 using XLabs.Enums;
 using System.Net.Http;
 

@@ -403,7 +403,6 @@ namespace BelmeTix
 			}
 		}
 
-		public delegate void RxTextChangedHandler (string _text);
 		/// <summary>
 		/// A public field holding one delegate, not an event. Assigning it replaces the earlier
 		/// subscriber. It receives the editor's full text after each change, not the change itself.

@@ -7,8 +7,6 @@ using Plugin.Settings.Abstractions;
 
 using Xamarin.Forms;
 
-using BelmeTix.Interfaces;
-using BelmeTix.Services;
 
 namespace BelmeTix
 {

@@ -30,6 +30,11 @@ namespace BelmeTix
 
 		public RxStateList mStateList;
 
+		/// <summary>
+		/// Level of a state that is run by the list's update tick.
+		/// </summary>
+		public const int UPDATE = 0;
+
 		public int mLevel;
 		float mStateTime = 0;
 		public bool mStateStarted = false;

@@ -5,6 +5,8 @@ using Typeface = Android.Graphics.Typeface;
 using TypefaceStyle = Android.Graphics.TypefaceStyle;
 using Size = Xamarin.Forms.Size;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BelmeTix.TextMeterImplementation))]
+
 
 
 namespace BelmeTix
@@ -13,8 +15,10 @@ namespace BelmeTix
     /// Measures text off-screen with a throwaway TextView so layout code can size labels before
     /// they exist.
     /// </summary>
-    public static class TextMeterImplementation
+    public class TextMeterImplementation : ITextMeter
     {
+        Size ITextMeter.MeasureTextSize(string text, double width, double fontSize, string fontName) => MeasureTextSize(text, width, fontSize, fontName);
+
         static Typeface textTypeface;
 
         public static Size MeasureTextSize(string text, double width, double fontSize, string fontName = null)

@@ -104,7 +104,7 @@ namespace MeldaRa
 			{
 				// Resolved once and cached in ModelSettings. Before any language is set it uses
 				// Preferences.DefaultLanguage. It stays null when no ILocalize is registered.
-				if (ModelSettings.Culture == null && Device.RuntimePlatform != Device.WinPhone)
+				if (ModelSettings.Culture == null && Device.RuntimePlatform != "WinPhone")
 				{
 					ILocalize loc = DependencyService.Get<ILocalize>();
 					if (loc != null)
@@ -118,7 +118,7 @@ namespace MeldaRa
 
 			private set
 			{
-				if (Device.RuntimePlatform != Device.WinPhone)
+				if (Device.RuntimePlatform != "WinPhone")
 				{
 					ILocalize loc = DependencyService.Get<ILocalize>();
 					if (loc != null)

@@ -1,12 +1,10 @@
 using System;
 using BelmeTix;
-using BelmeTix.Views;
 using BelmeTix.Controls;
 
 using Xamarin.Forms;
 using XLabs.Platform.Device;
 using XLabs.Platform.Services;
-using XLabs.Platform.Services.Geolocation;
 using XLabs.Ioc;
 
 using System.Net.Http;

@@ -1,9 +1,7 @@
 using System;
 
 using BelmeTix.Controls;
-using BelmeTix.Views;
 using Xamarin.Forms;
-using XLabs.Platform.Services.IO;
 
 namespace MeldaRa
 {

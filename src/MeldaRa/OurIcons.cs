@@ -5,7 +5,6 @@ using System.Linq;
 using BelmeTix;
 
 using Xamarin.Forms;
-using BelmeTix.Effects;
 
 namespace MeldaRa
 {

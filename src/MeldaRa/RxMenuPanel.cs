@@ -439,10 +439,10 @@ namespace MeldaRa
 			_Layout.TranslationY = lTranslateY;
 
 			switch(RxFonts.FontScale) {
-				// Open passes the dictionary key as the parameter, so the saved Small or Large
+				// Open passes the dictionary key as the parameter, so the saved Default or Large
 				// scale highlights the matching toggle. A tap passes the button title instead,
 				// which only matches when the title equals the key.
-				case RxFonts.TScaleSize.Small: _Buttons[SMALLER_TEXT].Command.Execute(SMALLER_TEXT); break;
+				case RxFonts.TScaleSize.Default: _Buttons[SMALLER_TEXT].Command.Execute(SMALLER_TEXT); break;
 				case RxFonts.TScaleSize.Large: _Buttons[LARGER_TEXT].Command.Execute(LARGER_TEXT); break;
 			}
 

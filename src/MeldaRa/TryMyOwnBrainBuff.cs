@@ -233,28 +233,28 @@ namespace MeldaRa
 			Color catColor = cat != null ? cat.Color : RxColors.MOBILE_TAB_COLOR;
 
 			_Category = FactoryControls.CreateSmallButtonSquare(
-				text: Strings.Get(categoryID),
-				textColor: Color.White,
-				buttonColor: catColor
+				pTitle: Strings.Get(categoryID),
+				pTextColor: Color.White,
+				pBkgColor: catColor, pCommand: null
 			);
 
 			_Category.HorizontalOptions = LayoutOptions.Start;
 			_Category.FontFamily = RxFonts.FontnameThick;
 
 			_CancelButton = FactoryControls.CreateButton(
-				text: Strings.Get("dashboard.nothanksbutton"),
-				textColor: RxColors.MOBILE_BUTTON_TEXT_COLOR,
-				buttonColor: RxColors.MOBILE_CANCEL_COLOR,
-				command: _CancelCommand
+				pTitle: Strings.Get("dashboard.nothanksbutton"),
+				pTextColor: RxColors.MOBILE_BUTTON_TEXT_COLOR,
+				pBkgColor: RxColors.MOBILE_CANCEL_COLOR,
+				pCommand: _CancelCommand
 			);
 
 			_CancelButton.HorizontalOptions = LayoutOptions.Start;
 
 			_AcceptButton = FactoryControls.CreateButton(
-				text: Strings.Get("dashboard.illdomyownbutton"),
-				textColor: RxColors.MOBILE_BUTTON_TEXT_COLOR,
-				buttonColor: RxColors.MOBILE_ACCEPT_COLOR,
-				command: _AcceptCommand
+				pTitle: Strings.Get("dashboard.illdomyownbutton"),
+				pTextColor: RxColors.MOBILE_BUTTON_TEXT_COLOR,
+				pBkgColor: RxColors.MOBILE_ACCEPT_COLOR,
+				pCommand: _AcceptCommand
 			);
 
 			_AcceptButton.HorizontalOptions = LayoutOptions.End;
@@ -315,9 +315,9 @@ namespace MeldaRa
 				Color catColor = cat != null ? cat.Color : RxColors.MOBILE_TAB_COLOR;
 
 				_Category = FactoryControls.CreateSmallButtonSquare(
-					text: Strings.Get(pCategoryStr),
-					textColor: Color.White,
-					buttonColor: catColor
+					pTitle: Strings.Get(pCategoryStr),
+					pTextColor: Color.White,
+					pBkgColor: catColor, pCommand: null
 				);
 
 				_Category.HorizontalOptions = LayoutOptions.Start;

@@ -3,6 +3,8 @@ using Xamarin.Forms.Platform.Android;
 using Android.Gms.Analytics;
 using MeldaRa.Droid;
 
+[assembly: Dependency(typeof(BelmeTix.Droid.GAService))]
+
 namespace BelmeTix.Droid
 {
 	/// <summary>

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BelmeTix.Droid.Localize))]
+
 namespace BelmeTix.Droid
 {
     /// <summary>

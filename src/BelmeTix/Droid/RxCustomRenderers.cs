@@ -1,5 +1,4 @@
 using Android.Graphics;
-using Android.Graphics.Drawables;
 using Android.Widget;
 using Microsoft.WindowsAzure.MobileServices;
 using System.Collections.Generic;

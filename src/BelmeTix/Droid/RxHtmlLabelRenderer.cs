@@ -3,9 +3,9 @@ using Android.Text;
 using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using Android.Text.Style;
-using Android.Text.Method;
 using Android.Graphics;
+
+[assembly: ExportRenderer(typeof(BelmeTix.RxHtmlLabel), typeof(BelmeTix.Droid.RxHtmlLabelRenderer))]
 
 namespace BelmeTix.Droid
 {

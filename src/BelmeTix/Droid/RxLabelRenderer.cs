@@ -3,12 +3,19 @@ using System.ComponentModel;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
-using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using TextView = Android.Widget.TextView;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+
+[assembly: ExportRenderer(typeof(BelmeTix.RxEntry), typeof(BelmeTix.Droid.RxEntryRenderer))]
+[assembly: ExportRenderer(typeof(BelmeTix.RxDatePicker), typeof(BelmeTix.Droid.RxDatePickerRenderer))]
+[assembly: ExportRenderer(typeof(BelmeTix.RxPicker), typeof(BelmeTix.Droid.RxPickerRenderer))]
+[assembly: ExportRenderer(typeof(BelmeTix.RxTimePicker), typeof(BelmeTix.Droid.RxTimePickerRenderer))]
+[assembly: ExportRenderer(typeof(BelmeTix.RxNavigationPage), typeof(BelmeTix.Droid.RxNavigationPageRenderer))]
+[assembly: ExportRenderer(typeof(BelmeTix.RxButton), typeof(BelmeTix.Droid.RxButtonRenderer))]
+[assembly: ExportRenderer(typeof(BelmeTix.RxLabel), typeof(BelmeTix.Droid.RxLabelRenderer))]
 
 namespace BelmeTix.Droid
 {

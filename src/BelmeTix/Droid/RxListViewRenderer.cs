@@ -1,16 +1,16 @@
 using System;
-using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Android.Graphics;
 using Android.Support.V4.View;
 using Android.Util;
 using Android.Content;
-using Android.Database;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using System.Timers;
 using Java.Lang;
+
+[assembly: ExportRenderer(typeof(BelmeTix.RxListView), typeof(BelmeTix.Droid.RxListViewRenderer))]
 
 namespace BelmeTix.Droid
 {

@@ -3,14 +3,15 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content.Res;
-using Android.Runtime;
 using Android.Support.V4.View;
-using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using BelmeTix.Controls;
+using CarouselView = BelmeTix.Controls.CarouselView;
+
+[assembly: ExportRenderer(typeof(BelmeTix.Controls.CarouselView), typeof(BelmeTix.Renderers.CarouselViewRenderer))]
 
 namespace BelmeTix.Renderers
 {

@@ -12,17 +12,14 @@ using Android.Content.Res;
 using Microsoft.WindowsAzure.MobileServices;
 
 using XLabs.Ioc;
-using XLabs.Platform;
 using XLabs.Platform.Device;
 using XLabs.Platform.Services;
 using XLabs.Platform.Services.Email;
 using XLabs.Platform.Services.Media;
-using XLabs.Platform.Services.Geolocation;
 using XLabs.Serialization;
 using XLabs.Serialization.ServiceStack;
 
 using Acr.UserDialogs;
-using MeldaRaProject;
 
 using BelmeTix;
 
