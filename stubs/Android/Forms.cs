@@ -446,16 +446,22 @@ namespace Xamarin.Forms.Platform.Android
 
 		private readonly List<NavigationPage> _Watched = new List<NavigationPage>();
 
+		private bool _Paused;
+
 		protected override void OnPause()
 		{
 			base.OnPause();
+			_Paused = true;
 			_Application?.SendSleep();
 		}
 
+		/// <summary>The first resume follows the start; only a resume after a pause wakes the app.</summary>
 		protected override void OnResume()
 		{
 			base.OnResume();
-			_Application?.SendResume();
+			if (_Paused)
+				_Application?.SendResume();
+			_Paused = false;
 		}
 	}
 }

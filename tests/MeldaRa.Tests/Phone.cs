@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace MeldaRa.Tests
+{
+	/// <summary>
+	/// Starts the app as the README does, in the AndroidHost launcher (its own process, so every start
+	/// is a fresh start of the app), and drives its screen by visible text.
+	/// </summary>
+	public sealed class Phone : IDisposable
+	{
+		private readonly Process _Process;
+		private readonly List<string> _Log = new List<string>();
+
+		public string Screen { get; private set; }
+		public string DataDir { get; private set; }
+
+		private Phone(Process process, string dataDir)
+		{
+			_Process = process;
+			DataDir = dataDir;
+			Screen = Read();
+		}
+
+		/// <summary>Starts the app; dataDir keeps the phone's settings across starts.</summary>
+		public static Phone Start(string backend = null, string dataDir = null, bool offline = false)
+		{
+			dataDir = dataDir ?? Directory.CreateTempSubdirectory("meldara-phone").FullName;
+			string lHost = Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll");
+			var lInfo = new ProcessStartInfo("dotnet")
+			{
+				RedirectStandardInput = true,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+				UseShellExecute = false,
+			};
+			lInfo.ArgumentList.Add(lHost);
+			if (offline)
+				lInfo.ArgumentList.Add("--offline");
+			lInfo.Environment["MELDARA_DATA"] = dataDir;
+			lInfo.Environment["MELDARA_BACKEND"] = backend ?? "http://127.0.0.1:9/";
+			var lProcess = Process.Start(lInfo);
+			var lPhone = new Phone(lProcess, dataDir);
+			lProcess.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (lPhone._Log) lPhone._Log.Add(e.Data); };
+			lProcess.BeginErrorReadLine();
+			return lPhone;
+		}
+
+		/// <summary>What the app wrote to its log (standard error).</summary>
+		public string Log { get { lock (_Log) return string.Join("\n", _Log); } }
+
+		private string Read()
+		{
+			var lLines = new List<string>();
+			string lLine;
+			while ((lLine = _Process.StandardOutput.ReadLine()) != null && lLine.Length > 0)
+				if (!lLine.StartsWith("> "))
+					lLines.Add(lLine);
+			if (lLine == null)
+				throw new InvalidOperationException("the app ended:\n" + string.Join("\n", lLines) + "\n" + Log);
+			return string.Join("\n", lLines);
+		}
+
+		public string Do(string command)
+		{
+			_Process.StandardInput.WriteLine(command);
+			_Process.StandardInput.Flush();
+			Screen = Read();
+			return Screen;
+		}
+
+		/// <summary>Waits, a second at a time, until the screen shows the text.</summary>
+		public string WaitFor(string text, int seconds = 30)
+		{
+			for (int i = 0; i < seconds && !Screen.Contains(text); i++)
+				Do("wait 1");
+			Assert.True(Screen.Contains(text), "the screen does not show \"" + text + "\":\n" + Screen);
+			return Screen;
+		}
+
+		/// <summary>The number of the first line that shows the text.</summary>
+		public int Line(string text, int skip = 0)
+		{
+			var lNumbers = Screen.Split('\n')
+				.Select(l => Regex.Match(l, @"^\s*(\d+)\. (.*)$"))
+				.Where(m => m.Success && m.Groups[2].Value.Contains(text))
+				.Select(m => int.Parse(m.Groups[1].Value))
+				.ToList();
+			Assert.True(lNumbers.Count > skip, "no line shows \"" + text + "\":\n" + Screen);
+			return lNumbers[skip];
+		}
+
+		public string Tap(string text, int skip = 0) { return Do("tap " + Line(text, skip)); }
+		public string Type(string text, string value) { return Do("type " + Line(text) + " " + value); }
+
+		public void Dispose()
+		{
+			try
+			{
+				if (!_Process.HasExited)
+				{
+					_Process.StandardInput.WriteLine("quit");
+					_Process.StandardInput.Close();
+					if (!_Process.WaitForExit(10000))
+						_Process.Kill(true);
+				}
+			}
+			catch (Exception)
+			{
+			}
+			_Process.Dispose();
+		}
+	}
+}
