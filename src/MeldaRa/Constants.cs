@@ -7,9 +7,10 @@ namespace MeldaRa
 	{
 		/// <summary>
 		/// Not readonly, and AzureMobileServicesUrl is computed from it once at type
-		/// initialisation, so changing it later does not update that copy.
+		/// initialisation, so changing it later does not update that copy. The environment variable
+		/// MELDARA_BACKEND points the app at another backend.
 		/// </summary>
-		public static string ApplicationURL = @"https://mobilebackend.example";
+		public static string ApplicationURL = System.Environment.GetEnvironmentVariable("MELDARA_BACKEND")?.TrimEnd('/') ?? @"https://mobilebackend.example";
 		public static readonly string GCMSenderID = @"YOUR_GCM_SENDER_ID";
 		public static readonly string AnalyticsTrackingId = "YOUR_ANALYTICS_TRACKING_ID";
 		public static readonly string ProductBaseurl = @"http://product.example";

@@ -160,8 +160,11 @@ namespace Xamarin.Forms
 				return Color.Default;
 			}
 
+			/// <summary>The stand-in phone's network reaches this machine only.</summary>
 			public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken)
 			{
+				if (!uri.IsLoopback)
+					return Task.FromException<Stream>(new HttpRequestException("no route to " + uri.Host));
 				return _Http.GetStreamAsync(uri, cancellationToken);
 			}
 

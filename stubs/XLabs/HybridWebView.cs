@@ -3,7 +3,8 @@
 // <script> blocks run in Jint, a JavaScript engine, with a global Native that calls the callback
 // registered under that name and a small document (title, body.style); InjectJavaScript runs in the
 // same engine and script errors are logged as a browser logs them. After each load LoadFinished is
-// raised. A URL source is fetched over HTTP. The page's text and links are kept for the screen;
+// raised. A URL source is fetched over HTTP; the stand-in phone's network reaches this machine only,
+// so a page elsewhere shows as not available. The page's text and links are kept for the screen;
 // following a link runs its onclick, or asks NavigationRequested and loads its href when allowed.
 using System;
 using System.Collections.Generic;
@@ -135,6 +136,8 @@ namespace XLabs.Forms.Controls
 			string lHtml;
 			if (uri.AbsoluteUri == "about:blank")
 				lHtml = "";
+			else if (!uri.IsLoopback)
+				lHtml = "<h1>Web page not available</h1><p>" + WebUtility.HtmlEncode(uri.ToString()) + "</p><p>The stand-in phone reaches no host but this machine.</p>";
 			else
 			{
 				try
