@@ -91,6 +91,7 @@ namespace AndroidHost
 			string lVerb = (lSpace < 0 ? lLine : lLine.Substring(0, lSpace)).ToLowerInvariant();
 			string lRest = lSpace < 0 ? "" : lLine.Substring(lSpace + 1);
 			string lNote = null;
+			Screen.ClearOpened();
 			switch (lVerb)
 			{
 				case "":

@@ -1,8 +1,8 @@
 // The screen of the phone stand-in: what a user sees of the page on top, one numbered line per
 // visible element (label text, button text, entry placeholder and text, picker items and choice,
 // images, list rows, web-view text and links), then the open dialogs, what the app asked the phone
-// to open and what crashed. Tap, type and pick act on a line's element as a finger would: a tap goes to the
-// topmost element under it that takes touches.
+// to open since the last command and what crashed. Tap, type and pick act on a line's element as a
+// finger would: a tap goes to the topmost element under it that takes touches.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -40,8 +40,14 @@ namespace AndroidHost
 
 		public Page CurrentPage { get { return _Activity.CurrentPage; } }
 
-		/// <summary>The URIs the app asked the phone to open, oldest first.</summary>
+		/// <summary>The URIs the app asked the phone to open since the last command, oldest first.</summary>
 		public List<string> Opened { get { TakeIntents(); return _Opened.ToList(); } }
+
+		public void ClearOpened()
+		{
+			TakeIntents();
+			_Opened.Clear();
+		}
 
 		private void TakeIntents()
 		{

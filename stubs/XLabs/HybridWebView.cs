@@ -105,7 +105,8 @@ namespace XLabs.Forms.Controls
 		{
 			if (!string.IsNullOrEmpty(link.OnClick))
 			{
-				Run(link.OnClick);
+				// An onclick attribute is the body of a function, as in a browser.
+				Run("(function () {\n" + link.OnClick + "\n})();");
 				return;
 			}
 			if (string.IsNullOrEmpty(link.Href) || link.Href.StartsWith("#") || link.Href.StartsWith("javascript:", StringComparison.OrdinalIgnoreCase))

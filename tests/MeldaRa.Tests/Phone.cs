@@ -16,6 +16,7 @@ namespace MeldaRa.Tests
 	{
 		private readonly Process _Process;
 		private readonly List<string> _Log = new List<string>();
+		private bool _OwnsData;
 
 		public string Screen { get; private set; }
 		public string DataDir { get; private set; }
@@ -30,6 +31,7 @@ namespace MeldaRa.Tests
 		/// <summary>Starts the app; dataDir keeps the phone's settings across starts.</summary>
 		public static Phone Start(string backend = null, string dataDir = null, bool offline = false)
 		{
+			bool lOwnsData = dataDir == null;
 			dataDir = dataDir ?? Directory.CreateTempSubdirectory("meldara-phone").FullName;
 			string lHost = Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll");
 			var lInfo = new ProcessStartInfo("dotnet")
@@ -45,7 +47,7 @@ namespace MeldaRa.Tests
 			lInfo.Environment["MELDARA_DATA"] = dataDir;
 			lInfo.Environment["MELDARA_BACKEND"] = backend ?? "http://127.0.0.1:9/";
 			var lProcess = Process.Start(lInfo);
-			var lPhone = new Phone(lProcess, dataDir);
+			var lPhone = new Phone(lProcess, dataDir) { _OwnsData = lOwnsData };
 			lProcess.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (lPhone._Log) lPhone._Log.Add(e.Data); };
 			lProcess.BeginErrorReadLine();
 			return lPhone;
@@ -53,6 +55,14 @@ namespace MeldaRa.Tests
 
 		/// <summary>What the app wrote to its log (standard error).</summary>
 		public string Log { get { lock (_Log) return string.Join("\n", _Log); } }
+
+		/// <summary>Waits until the app's log holds the text; it is read as the app writes it.</summary>
+		public void WaitForLog(string text, int seconds = 10)
+		{
+			for (int i = 0; i < seconds * 10 && !Log.Contains(text); i++)
+				System.Threading.Thread.Sleep(100);
+			Assert.Contains(text, Log);
+		}
 
 		private string Read()
 		{
@@ -114,6 +124,8 @@ namespace MeldaRa.Tests
 			{
 			}
 			_Process.Dispose();
+			if (_OwnsData)
+				Directory.Delete(DataDir, true);
 		}
 	}
 }

@@ -6,19 +6,18 @@ namespace MeldaRa.Tests
 	public class StartTests
 	{
 		[Fact]
-		public void TheLauncherStartsTheAppOnItsSplashPage()
+		public void OfflineStartStaysOnTheSplashWithItsAlertUntilOnline()
 		{
-			using (var lPhone = Phone.Start())
-				Assert.StartsWith("== RxInitPage", lPhone.Screen);
-		}
-
-		[Fact]
-		public void OfflineStartShowsTheNoInternetAlert()
-		{
-			using (var lPhone = Phone.Start(offline: true))
+			using (var lBackend = new Backend())
+			using (var lPhone = Phone.Start(lBackend.Url, offline: true))
 			{
-				Assert.Contains("[alert] dashboard.error.nointernet", lPhone.Screen);
 				Assert.StartsWith("== RxInitPage", lPhone.Screen);
+				Assert.Contains("[alert] No internet connection. Please check your connection.", lPhone.Screen);
+				Assert.DoesNotContain("GET /tables/Profiles", lBackend.Log);
+
+				lPhone.Do("online");
+				lPhone.WaitFor("== LanguagePage", 15);
+				Assert.Contains("GET /tables/Profiles", lBackend.Log);
 			}
 		}
 	}
