@@ -441,6 +441,9 @@ namespace Xamarin.Forms.Platform.Android
 				return;
 			Page lOld = _Shown;
 			_Shown = lPage;
+			// The platform marks what it shows; a page's DisplayAlert waits for it.
+			if (lPage != null)
+				lPage.IsPlatformEnabled = true;
 			if (lOld != null)
 				lOld.SendDisappearing();
 			if (lPage != null)

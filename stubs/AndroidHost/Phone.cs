@@ -15,8 +15,11 @@ namespace AndroidHost
 {
 	public class Phone
 	{
-		/// <summary>How long nothing may change on the screen before the app counts as idle.</summary>
-		public static TimeSpan Settle = TimeSpan.FromSeconds(2);
+		/// <summary>
+		/// How long nothing may change on the screen before the app counts as idle: two seconds, or
+		/// ANDROIDHOST_SETTLE_MS.
+		/// </summary>
+		public static TimeSpan Settle = TimeSpan.FromMilliseconds(int.TryParse(Environment.GetEnvironmentVariable("ANDROIDHOST_SETTLE_MS"), out int ms) ? ms : 2000);
 
 		/// <summary>The longest a command waits for the app to become idle.</summary>
 		public static TimeSpan MaxWait = TimeSpan.FromSeconds(30);

@@ -46,6 +46,8 @@ namespace MeldaRa.Tests
 				lInfo.ArgumentList.Add("--offline");
 			lInfo.Environment["MELDARA_DATA"] = dataDir;
 			lInfo.Environment["MELDARA_BACKEND"] = backend ?? "http://127.0.0.1:9/";
+			// Tests wait for what they need to see, so a shorter quiet time will do.
+			lInfo.Environment["ANDROIDHOST_SETTLE_MS"] = "800";
 			var lProcess = Process.Start(lInfo);
 			var lPhone = new Phone(lProcess, dataDir) { _OwnsData = lOwnsData };
 			lProcess.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (lPhone._Log) lPhone._Log.Add(e.Data); };
@@ -106,6 +108,25 @@ namespace MeldaRa.Tests
 		}
 
 		public string Tap(string text, int skip = 0) { return Do("tap " + Line(text, skip)); }
+
+		/// <summary>From a first start to the sign-in page: language page, introduction, next.</summary>
+		public string ToSignIn()
+		{
+			WaitFor("== LanguagePage");
+			Tap("GET STARTED");
+			WaitFor("Welcome to MeldaRa");
+			Tap("Next");
+			return WaitFor("== SignInPage");
+		}
+
+		/// <summary>Signs in from the sign-in page and waits for the main page.</summary>
+		public string SignIn(string user, string password)
+		{
+			Type("[entry: Username or e-mail address]", user);
+			Type("[entry: Password]", password);
+			Tap("SIGN IN");
+			return WaitFor("== MainPage");
+		}
 		public string Type(string text, string value) { return Do("type " + Line(text) + " " + value); }
 
 		public void Dispose()
