@@ -132,15 +132,16 @@ public class RxWebFileReader
 			// _ResultIsGood sees the download as in progress and not yet good.
 			_ResultIsGood=false;
 			_IsLoading=true;
-			Uri uri = new Uri(pURLStr);
-			_WebClient.BaseAddress = uri;
+			// The parameter is resolved against the URL here, not through BaseAddress, which the
+			// client refuses to change once it has sent a request.
+			Uri uri = new Uri(new Uri(pURLStr), pParameterStr);
 			Console.WriteLine ("RxWebFileReader: Load : begin " + pURLStr+pParameterStr);
 			// Only one buffer is filled per call. A binary load leaves _MsgStr as it was, and a
 			// text load leaves _ByteBuffer as it was.
 			if(_IsBinaryWebFile)
-				_ByteBuffer = await _WebClient.GetByteArrayAsync (pParameterStr);
+				_ByteBuffer = await _WebClient.GetByteArrayAsync (uri);
 			else
-				_MsgStr = await _WebClient.GetStringAsync (pParameterStr);
+				_MsgStr = await _WebClient.GetStringAsync (uri);
 			Console.WriteLine ("RxWebFileReader: Load : done ");
 		}
 		catch(Exception ex)

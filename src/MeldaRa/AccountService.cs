@@ -519,6 +519,7 @@ namespace MeldaRa
 
 		public async Task<string> RequestDeleteAccount(string pEmail, string pPassword)
 		{
+			ErrorCode = 0;
 
 			//Encode Password
 			string lPassword = await EncodeString(pPassword);

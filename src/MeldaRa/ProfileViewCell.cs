@@ -241,11 +241,13 @@ namespace MeldaRa
                                                                   {
                                                                     // A language key also switches the app language at
                                                                     // once; the assignment below stores the key on the
-                                                                    // item for every choice, language or not.
+                                                                    // item for every other choice.
                                                                     if(lKey == "en" || lKey == "de" || lKey == "fr" || lKey == "nl" || lKey == "es")
                                                                     {
                                                                       _Item.Value = lKey;
                                                                       App.Instance.Language = lKey;
+                                                                      // The language change rebuilds the list, which unbinds this cell.
+                                                                      return;
                                                                     }
                                                                     _Item.Value = lKey;
                                                                     if((_Item.Profiles.Type == "key"))

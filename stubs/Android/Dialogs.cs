@@ -31,6 +31,10 @@ namespace Android.App
 		/// <summary>Gets whether OK (true) or Cancel (false) was chosen, and the typed text.</summary>
 		public Action<bool, string> OnAnswer { get; set; }
 
+		private static readonly List<AlertDialog> _Toasts = new List<AlertDialog>();
+
+		public DateTime Shown { get; private set; }
+
 		public static List<AlertDialog> Showing
 		{
 			get
@@ -43,6 +47,13 @@ namespace Android.App
 			}
 		}
 
+		/// <summary>The toasts shown since the time, also those that have gone again.</summary>
+		public static List<AlertDialog> ToastsSince(DateTime time)
+		{
+			lock (_Lock)
+				return _Toasts.Where(t => t.Shown >= time).ToList();
+		}
+
 		/// <summary>The dialog that ok, cancel and answer go to: the newest with buttons.</summary>
 		public static AlertDialog Top
 		{
@@ -52,7 +63,16 @@ namespace Android.App
 		public void Show()
 		{
 			lock (_Lock)
+			{
+				Shown = DateTime.Now;
 				_Showing.Add(this);
+				if (Until.HasValue)
+				{
+					_Toasts.Add(this);
+					if (_Toasts.Count > 20)
+						_Toasts.RemoveAt(0);
+				}
+			}
 		}
 
 		public void Dismiss()

@@ -1,7 +1,7 @@
 // The screen of the phone stand-in: what a user sees of the page on top, one numbered line per
 // visible element (label text, button text, entry placeholder and text, picker items and choice,
-// images, list rows, web-view text and links), then the open dialogs, what the app asked the phone
-// to open since the last command and what crashed. Tap, type and pick act on a line's element as a
+// images, list rows, web-view text and links), then the open dialogs, the toasts, what the app asked
+// the phone to open since the last command and what crashed. Tap, type and pick act on a line's element as a
 // finger would: a tap goes to the topmost element under it that takes touches.
 using System;
 using System.Collections;
@@ -43,10 +43,14 @@ namespace AndroidHost
 		/// <summary>The URIs the app asked the phone to open since the last command, oldest first.</summary>
 		public List<string> Opened { get { TakeIntents(); return _Opened.ToList(); } }
 
+		private DateTime _Since = DateTime.MinValue;
+
+		/// <summary>A new command: what was opened and the toasts shown before it are not shown again.</summary>
 		public void ClearOpened()
 		{
 			TakeIntents();
 			_Opened.Clear();
+			_Since = DateTime.Now;
 		}
 
 		private void TakeIntents()
@@ -72,8 +76,10 @@ namespace AndroidHost
 				lOut.AppendLine("== " + lPage.GetType().Name + (string.IsNullOrEmpty(lPage.Title) ? "" : " \"" + lPage.Title + "\"") + " ==");
 				Draw(lPage, lOut, false);
 			}
-			foreach (AlertDialog lDialog in AlertDialog.Showing)
+			foreach (AlertDialog lDialog in AlertDialog.Showing.Where(d => !d.Until.HasValue))
 				lOut.AppendLine(lDialog.ToString());
+			foreach (AlertDialog lToast in AlertDialog.ToastsSince(_Since))
+				lOut.AppendLine(lToast.ToString());
 			foreach (string lUri in _Opened)
 				lOut.AppendLine("[open] " + lUri);
 			foreach (Exception lCrash in Android.OS.Looper.MainLooper.Crashes)

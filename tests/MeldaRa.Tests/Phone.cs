@@ -119,6 +119,15 @@ namespace MeldaRa.Tests
 			return WaitFor("== SignInPage");
 		}
 
+		/// <summary>Opens an item of the side menu, closing the icon legend first when it shows.</summary>
+		public string Menu(string item)
+		{
+			if (Screen.Contains("Got it"))
+				Tap("Got it");
+			Tap("[img menu]");
+			return Tap(item);
+		}
+
 		/// <summary>Signs in from the sign-in page and waits for the main page.</summary>
 		public string SignIn(string user, string password)
 		{

@@ -1,0 +1,183 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace MeldaRa.Tests
+{
+	/// <summary>J07, J09-J12: forgotten password, my account, change password, delete account, sign out.</summary>
+	[Collection("app")]
+	public class AccountTests
+	{
+		private static JObject Ann(Backend backend)
+		{
+			return backend.Get("/tables/Account").Children<JObject>().SingleOrDefault(a => (string)a["username"] == "ann");
+		}
+
+		private static void ToForgottenPassword(Phone phone)
+		{
+			phone.ToSignIn();
+			phone.Tap("Forgotten your password?");
+			phone.WaitFor("== PasswordChangePage");
+		}
+
+		[Fact]
+		public void J07_AResetMailGoesToARegisteredAddress()
+		{
+			using (var lBackend = new Backend())
+			using (var lPhone = Phone.Start(lBackend.Url))
+			{
+				ToForgottenPassword(lPhone);
+				lPhone.Type("[entry: E-mail address]", "ann@example.org");
+				lPhone.Tap("SEND");
+				lPhone.WaitFor("We have sent you an e-mail with a link to choose a new password.");
+				Assert.DoesNotContain("[entry: E-mail address]", lPhone.Screen);
+				Assert.Contains("reset mail to ann@example.org for ann (account acc_ann, language en)", lBackend.Log);
+			}
+		}
+
+		[Fact]
+		public void J07_UnknownOrNoAddressIsRefused()
+		{
+			using (var lBackend = new Backend())
+			using (var lPhone = Phone.Start(lBackend.Url))
+			{
+				ToForgottenPassword(lPhone);
+				lPhone.Tap("SEND");
+				lPhone.WaitFor("[alert] Please enter your e-mail address.", 5);
+				lPhone.Do("ok");
+				foreach (string lInput in new[] { "ann", "nobody@example.org" })
+				{
+					lPhone.Type("[entry: E-mail address]", lInput);
+					lPhone.Tap("SEND");
+					lPhone.WaitFor("[alert] This e-mail address is not available.", 5);
+					lPhone.Do("ok");
+				}
+				Assert.DoesNotContain("reset mail", lBackend.Log);
+			}
+		}
+
+		[Fact]
+		public void J09_SaveStoresTheAnswersAndLanguageAndCloseRestoresIt()
+		{
+			using (var lBackend = new Backend())
+			using (var lPhone = Phone.Start(lBackend.Url))
+			{
+				lPhone.ToSignIn();
+				lPhone.SignIn("ann", "welcome123");
+				lPhone.Menu("My account");
+				lPhone.WaitFor("== MijnAccount");
+				lPhone.Tap("Français");
+				Assert.Contains("Fumez-vous ?", lPhone.Screen);
+				lPhone.Tap("Fermer");
+				lPhone.WaitFor("== MainPage");
+				Assert.Contains("Top tips", lPhone.Screen);
+
+				lPhone.Menu("My account");
+				lPhone.WaitFor("== MijnAccount");
+				lPhone.Tap("Deutsch");
+				lPhone.Tap("Ja", 0);
+				lPhone.Tap("Ja", 1);
+				lPhone.Tap("Speichern");
+				lPhone.WaitFor("== MainPage");
+				Assert.Contains("[toast] success | Deine Einstellungen wurden gespeichert.", lPhone.Screen);
+				Assert.Contains("Top-Tipps", lPhone.Screen);
+
+				string lPreferences = (string)Ann(lBackend)["preferences"];
+				Assert.Contains("pfk_smokereu=register.option.yes;", lPreferences);
+				Assert.Contains("pfk_drinkereu=register.option.yes;", lPreferences);
+				Assert.Contains("pfk_languageeu=de;", lPreferences);
+			}
+		}
+
+		[Fact]
+		public void J10_J12_ChangePasswordThenSignOutAndInWithTheNewOne()
+		{
+			using (var lBackend = new Backend())
+			using (var lPhone = Phone.Start(lBackend.Url))
+			{
+				lPhone.ToSignIn();
+				lPhone.SignIn("ann", "welcome123");
+				lPhone.Menu("My account");
+				lPhone.WaitFor("== MijnAccount");
+				lPhone.Type("[entry: Current password]", "wrongpass1");
+				lPhone.Type("[entry: New password]", "newsecret1");
+				lPhone.Type("[entry: Repeat new password]", "newsecret1");
+				lPhone.Tap("Save");
+				lPhone.WaitFor("[alert] Change password | Sign-in failed for ann@example.org", 5);
+				lPhone.Do("ok");
+				lPhone.Type("[entry: Current password]", "welcome123");
+				lPhone.Type("[entry: New password]", "newsecret1");
+				lPhone.Type("[entry: Repeat new password]", "newsecret1");
+				lPhone.Tap("Save");
+				lPhone.WaitFor("== MainPage");
+
+				lPhone.Menu("Sign out");
+				lPhone.WaitFor("== LanguagePage");
+				lPhone.Tap("GET STARTED");
+				lPhone.WaitFor("Welcome to MeldaRa");
+				lPhone.Tap("Next");
+				lPhone.WaitFor("== SignInPage");
+				lPhone.Type("[entry: Username or e-mail address]", "ann");
+				lPhone.Type("[entry: Password]", "welcome123");
+				lPhone.Tap("SIGN IN");
+				lPhone.WaitFor("[alert] Sign-in failed for ann", 10);
+				lPhone.Do("ok");
+				lPhone.SignIn("ann", "newsecret1");
+			}
+		}
+
+		[Fact]
+		public void J11_DeleteAccountNeedsThePassword()
+		{
+			using (var lBackend = new Backend())
+			using (var lPhone = Phone.Start(lBackend.Url))
+			{
+				lPhone.ToSignIn();
+				lPhone.SignIn("ann", "welcome123");
+				lPhone.Menu("My account");
+				lPhone.WaitFor("== MijnAccount");
+				foreach (string lPassword in new[] { "wrongpass1", "welcome123" })
+				{
+					lPhone.Tap("Delete my account");
+					lPhone.WaitFor("[alert] Delete account | Your account and all your data will be deleted. Continue?", 5);
+					lPhone.Do("ok");
+					lPhone.WaitFor("[prompt] Delete account", 5);
+					lPhone.Do("answer " + lPassword);
+					if (lPassword == "wrongpass1")
+					{
+						lPhone.WaitFor("[alert] Delete account | Sign-in failed", 5);
+						lPhone.Do("ok");
+						Assert.NotNull(Ann(lBackend));
+					}
+				}
+				lPhone.WaitFor("[alert] Delete account | The account of ann@example.org has been deleted.", 5);
+				Assert.Null(Ann(lBackend));
+				lPhone.Do("ok");
+				lPhone.WaitFor("== LanguagePage");
+			}
+		}
+
+		[Fact]
+		public void J12_AfterSignOutAStartDoesNotSignIn()
+		{
+			using (var lBackend = new Backend())
+			{
+				string lData = System.IO.Directory.CreateTempSubdirectory("meldara-phone").FullName;
+				using (var lPhone = Phone.Start(lBackend.Url, lData))
+				{
+					lPhone.ToSignIn();
+					lPhone.SignIn("ann", "welcome123");
+					lPhone.Menu("Sign out");
+					lPhone.WaitFor("== LanguagePage");
+				}
+				using (var lPhone = Phone.Start(lBackend.Url, lData))
+				{
+					lPhone.WaitFor("== LanguagePage");
+					lPhone.Do("wait 2");
+					Assert.StartsWith("== LanguagePage", lPhone.Screen);
+				}
+				System.IO.Directory.Delete(lData, true);
+			}
+		}
+	}
+}
