@@ -116,6 +116,12 @@ namespace MeldaRa
                 DoOnAppearing = lOnAppear
             };
 
+            RxTabDisplayView lNewsView = new MainPageNewsView(ScreenGrid)
+            {
+                BackgroundColor = Color.White,
+                DoOnAppearing = lOnAppear
+            };
+
             double lTabHeight = BelmeTix.Preferences._TabHeight;
 
             TabHub = new RxTabHub()
@@ -127,6 +133,7 @@ namespace MeldaRa
             TabHub.AddTab(lProductView, "1", "ichomeselected2", "ichomeselected2", _SelectColor, lTabHeight, false);
             TabHub.AddTab(lInfoView, "2", "ictimeline", "ictimelineselected", _SelectColor, lTabHeight, false);
             TabHub.AddTab(lTrophyView, "3", "ictrophy", "ictrophyselected", _SelectColor, lTabHeight, false);
+            TabHub.AddTab(lNewsView, "4", "icnews", "icnewsselected", _SelectColor, lTabHeight, false);
 
             //ScreenGrid
             ScreenGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(lTabHeight, GridUnitType.Absolute) });
@@ -135,6 +142,7 @@ namespace MeldaRa
             ScreenGrid.Children.Add(lProductView, 0, 1);
             ScreenGrid.Children.Add(lInfoView, 0, 1);
             ScreenGrid.Children.Add(lTrophyView, 0, 1);
+            ScreenGrid.Children.Add(lNewsView, 0, 1);
             ScreenGrid.Children.Add(TabHub, 0, 2);
 
 

@@ -153,9 +153,10 @@ namespace MeldaRa
                 }
             };
             // A button is used only as a rounded, shaded backdrop; the radius is half of two large
-            // paddings, which equals one large padding.
+            // paddings, which equals one large padding. It lets taps through to the list row.
             Button lGradient = new Button()
             {
+                InputTransparent = true,
                 BackgroundColor = RxColors.MOBILE_TAB_SHADE,
                 HorizontalOptions = LayoutOptions.Fill,
                 VerticalOptions = LayoutOptions.Fill,

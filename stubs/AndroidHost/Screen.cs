@@ -1,8 +1,9 @@
 // The screen of the phone stand-in: what a user sees of the page on top, one numbered line per
 // visible element (label text, button text, entry placeholder and text, picker items and choice,
-// images, list rows, web-view text and links), then the open dialogs, the toasts, what the app asked
-// the phone to open since the last command and what crashed. Tap, type and pick act on a line's element as a
-// finger would: a tap goes to the topmost element under it that takes touches.
+// images, list rows, web-view text and links; "(dimmed)" when it shows partly transparent), then
+// the open dialogs, the toasts, what the app asked the phone to open since the last command and
+// what crashed. Tap, type and pick act on a line's element as a finger would: a tap goes to the
+// topmost element under it that takes touches.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -74,7 +75,7 @@ namespace AndroidHost
 			{
 				Xamarin.Forms.Platform.Android.Platform.AttachRenderers(lPage);
 				lOut.AppendLine("== " + lPage.GetType().Name + (string.IsNullOrEmpty(lPage.Title) ? "" : " \"" + lPage.Title + "\"") + " ==");
-				Draw(lPage, lOut, false);
+				Draw(lPage, lOut, false, 1);
 			}
 			foreach (AlertDialog lDialog in AlertDialog.Showing.Where(d => !d.Until.HasValue))
 				lOut.AppendLine(lDialog.ToString());
@@ -98,15 +99,17 @@ namespace AndroidHost
 			return _Lines.Count;
 		}
 
-		private void Draw(Element element, StringBuilder output, bool disabled)
+		private void Draw(Element element, StringBuilder output, bool disabled, double opacity)
 		{
 			var lVisual = element as VisualElement;
 			if (lVisual != null && !Shows(lVisual))
 				return;
 			disabled |= lVisual != null && !lVisual.IsEnabled;
+			opacity *= lVisual != null ? lVisual.Opacity : 1;
 			string lText = Describe(element);
 			if (lText != null)
-				output.AppendLine(string.Format("{0,3}. {1}{2}", Add(new Line { Element = element }), lText, disabled ? "  (disabled)" : ""));
+				output.AppendLine(string.Format("{0,3}. {1}{2}{3}", Add(new Line { Element = element }), lText,
+					disabled ? "  (disabled)" : "", opacity < 0.99 ? "  (dimmed)" : ""));
 
 			var lWeb = element as HybridWebView;
 			if (lWeb != null)
@@ -122,15 +125,15 @@ namespace AndroidHost
 			var lList = element as ListView;
 			if (lList != null)
 			{
-				DrawRows(lList, output, disabled);
+				DrawRows(lList, output, disabled, opacity);
 				return;
 			}
 
 			foreach (Element lChild in ((IElementController)element).LogicalChildren.ToList())
-				Draw(lChild, output, disabled);
+				Draw(lChild, output, disabled, opacity);
 		}
 
-		private void DrawRows(ListView list, StringBuilder output, bool disabled)
+		private void DrawRows(ListView list, StringBuilder output, bool disabled, double opacity)
 		{
 			var lItems = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
 			if (list.IsGroupingEnabled)
@@ -141,17 +144,17 @@ namespace AndroidHost
 					var lGroup = lItems.GetGroup(g);
 					Cell lHeader = lGroup.HeaderContent;
 					if (lHeader != null)
-						DrawCell(lHeader, list, -1, output, disabled);
+						DrawCell(lHeader, list, -1, output, disabled, opacity);
 					for (int i = 0; i < lGroup.Count; i++)
-						DrawCell(lGroup[i], list, lRow++, output, disabled);
+						DrawCell(lGroup[i], list, lRow++, output, disabled, opacity);
 				}
 				return;
 			}
 			for (int i = 0; i < lItems.Count; i++)
-				DrawCell(lItems[i], list, i, output, disabled);
+				DrawCell(lItems[i], list, i, output, disabled, opacity);
 		}
 
-		private void DrawCell(Cell cell, ListView list, int row, StringBuilder output, bool disabled)
+		private void DrawCell(Cell cell, ListView list, int row, StringBuilder output, bool disabled, double opacity)
 		{
 			var lView = cell as ViewCell;
 			if (lView != null)
@@ -159,7 +162,7 @@ namespace AndroidHost
 				if (lView.View != null)
 				{
 					int lBefore = _Lines.Count;
-					Draw(lView.View, output, disabled);
+					Draw(lView.View, output, disabled, opacity);
 					for (int i = lBefore; i < _Lines.Count; i++)
 						if (_Lines[i].List == null)
 						{
