@@ -114,6 +114,9 @@ namespace AndroidHost
 			var lWeb = element as HybridWebView;
 			if (lWeb != null)
 			{
+				string lSize = lWeb.Evaluate("document.body.style.fontSize");
+				if (!string.IsNullOrEmpty(lSize))
+					output.AppendLine("     [text size " + lSize + "]");
 				foreach (string lTextLine in lWeb.Text.Split('\n').Where(l => l.Trim().Length > 0))
 					output.AppendLine("     | " + lTextLine.Trim());
 				foreach (HybridWebView.Link lLink in lWeb.Links)

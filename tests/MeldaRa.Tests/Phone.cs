@@ -124,7 +124,9 @@ namespace MeldaRa.Tests
 		{
 			if (Screen.Contains("Got it"))
 				Tap("Got it");
-			Tap("[img menu]");
+			// Some items leave the menu open.
+			if (!Regex.IsMatch(Screen, @"\d+\. (Sign out|Abmelden|Se déconnecter)$", RegexOptions.Multiline))
+				Tap("[img menu]");
 			return Tap(item);
 		}
 
