@@ -13,6 +13,15 @@ namespace MeldaRa.Tests
 			return backend.Get("/tables/Account").Children<JObject>().SingleOrDefault(a => (string)a["username"] == "ann");
 		}
 
+		/// <summary>Signs in as ann and opens My account from the side menu.</summary>
+		private static Phone MyAccount(Backend backend)
+		{
+			var lPhone = Phone.SignedIn(backend.Url);
+			lPhone.Menu("My account");
+			lPhone.WaitFor("== MijnAccount");
+			return lPhone;
+		}
+
 		private static void ToForgottenPassword(Phone phone)
 		{
 			phone.ToSignIn();
@@ -60,12 +69,8 @@ namespace MeldaRa.Tests
 		public void J09_SaveStoresTheAnswersAndLanguageAndCloseRestoresIt()
 		{
 			using (var lBackend = new Backend())
-			using (var lPhone = Phone.Start(lBackend.Url))
+			using (var lPhone = MyAccount(lBackend))
 			{
-				lPhone.ToSignIn();
-				lPhone.SignIn("ann", "welcome123");
-				lPhone.Menu("My account");
-				lPhone.WaitFor("== MijnAccount");
 				lPhone.Tap("Français");
 				Assert.Contains("Fumez-vous ?", lPhone.Screen);
 				lPhone.Tap("Fermer");
@@ -93,30 +98,24 @@ namespace MeldaRa.Tests
 		public void J10_J12_ChangePasswordThenSignOutAndInWithTheNewOne()
 		{
 			using (var lBackend = new Backend())
-			using (var lPhone = Phone.Start(lBackend.Url))
+			using (var lPhone = MyAccount(lBackend))
 			{
-				lPhone.ToSignIn();
-				lPhone.SignIn("ann", "welcome123");
-				lPhone.Menu("My account");
-				lPhone.WaitFor("== MijnAccount");
-				lPhone.Type("[entry: Current password]", "wrongpass1");
-				lPhone.Type("[entry: New password]", "newsecret1");
-				lPhone.Type("[entry: Repeat new password]", "newsecret1");
-				lPhone.Tap("Save");
-				lPhone.WaitFor("[alert] Change password | Sign-in failed for ann@example.org", 5);
-				lPhone.Do("ok");
-				lPhone.Type("[entry: Current password]", "welcome123");
-				lPhone.Type("[entry: New password]", "newsecret1");
-				lPhone.Type("[entry: Repeat new password]", "newsecret1");
-				lPhone.Tap("Save");
+				foreach (string lCurrent in new[] { "wrongpass1", "welcome123" })
+				{
+					lPhone.Type("[entry: Current password]", lCurrent);
+					lPhone.Type("[entry: New password]", "newsecret1");
+					lPhone.Type("[entry: Repeat new password]", "newsecret1");
+					lPhone.Tap("Save");
+					if (lCurrent == "wrongpass1")
+					{
+						lPhone.WaitFor("[alert] Change password | Sign-in failed for ann@example.org", 5);
+						lPhone.Do("ok");
+					}
+				}
 				lPhone.WaitFor("== MainPage");
 
 				lPhone.Menu("Sign out");
-				lPhone.WaitFor("== LanguagePage");
-				lPhone.Tap("GET STARTED");
-				lPhone.WaitFor("Welcome to MeldaRa");
-				lPhone.Tap("Next");
-				lPhone.WaitFor("== SignInPage");
+				lPhone.ToSignIn();
 				lPhone.Type("[entry: Username or e-mail address]", "ann");
 				lPhone.Type("[entry: Password]", "welcome123");
 				lPhone.Tap("SIGN IN");
@@ -130,12 +129,8 @@ namespace MeldaRa.Tests
 		public void J11_DeleteAccountNeedsThePassword()
 		{
 			using (var lBackend = new Backend())
-			using (var lPhone = Phone.Start(lBackend.Url))
+			using (var lPhone = MyAccount(lBackend))
 			{
-				lPhone.ToSignIn();
-				lPhone.SignIn("ann", "welcome123");
-				lPhone.Menu("My account");
-				lPhone.WaitFor("== MijnAccount");
 				foreach (string lPassword in new[] { "wrongpass1", "welcome123" })
 				{
 					lPhone.Tap("Delete my account");

@@ -11,9 +11,7 @@ namespace MeldaRa.Tests
 		/// <summary>Signs in as ann and opens the buff of the day (tab 1).</summary>
 		private static Phone BuffOfTheDay(Backend backend)
 		{
-			var lPhone = Phone.Start(backend.Url);
-			lPhone.ToSignIn();
-			lPhone.SignIn("ann", "welcome123");
+			var lPhone = Phone.SignedIn(backend.Url);
 			lPhone.Tap("Got it");
 			lPhone.Tap("[img ichomeselected2]");
 			lPhone.WaitFor("Today's brain buff");
@@ -157,10 +155,8 @@ namespace MeldaRa.Tests
 		public void J23_NewsOfTheLastSixMonthsNewestFirstAndItsLink()
 		{
 			using (var lBackend = new Backend())
-			using (var lPhone = Phone.Start(lBackend.Url))
+			using (var lPhone = Phone.SignedIn(lBackend.Url))
 			{
-				lPhone.ToSignIn();
-				lPhone.SignIn("ann", "welcome123");
 				lPhone.Tap("Got it");
 				lPhone.Tap("[img icnews]");
 				lPhone.WaitFor("New brain buffs every week");

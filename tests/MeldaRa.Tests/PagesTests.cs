@@ -8,14 +8,6 @@ namespace MeldaRa.Tests
 	[Collection("app")]
 	public class PagesTests
 	{
-		private static Phone SignedIn(Backend backend)
-		{
-			var lPhone = Phone.Start(backend.Url);
-			lPhone.ToSignIn();
-			lPhone.SignIn("ann", "welcome123");
-			return lPhone;
-		}
-
 		/// <summary>Opens a page from the menu or the header, checks its text and closes it.</summary>
 		private static void OpenAndClose(Phone phone, string open, string text)
 		{
@@ -33,7 +25,7 @@ namespace MeldaRa.Tests
 		public void J24_TheLegendClosesStaysHiddenWhenToggledOffAndOpensFromTheMenu()
 		{
 			using (var lBackend = new Backend())
-			using (var lPhone = SignedIn(lBackend))
+			using (var lPhone = Phone.SignedIn(lBackend.Url))
 			{
 				Assert.Contains("Welcome ann", lPhone.Screen);
 				lPhone.Tap("Show this message at start");
@@ -58,7 +50,7 @@ namespace MeldaRa.Tests
 		public void J25_J27_J28_MenuPagesOpenAndClose()
 		{
 			using (var lBackend = new Backend())
-			using (var lPhone = SignedIn(lBackend))
+			using (var lPhone = Phone.SignedIn(lBackend.Url))
 			{
 				OpenAndClose(lPhone, "Instructions", "MeldaRa gives you one small activity a day");
 				OpenAndClose(lPhone, "Health information", "Start gently and build up slowly.");
@@ -70,7 +62,7 @@ namespace MeldaRa.Tests
 		public void J26_TopTipsInTheCurrentLanguage()
 		{
 			using (var lBackend = new Backend())
-			using (var lPhone = SignedIn(lBackend))
+			using (var lPhone = Phone.SignedIn(lBackend.Url))
 			{
 				lPhone.Tap("Got it");
 				OpenAndClose(lPhone, "[img toptips]", "Do your brain buff at the same time every day.");
@@ -87,7 +79,7 @@ namespace MeldaRa.Tests
 		public void J29_TextSizeReachesAnOpenPopupPage()
 		{
 			using (var lBackend = new Backend())
-			using (var lPhone = SignedIn(lBackend))
+			using (var lPhone = Phone.SignedIn(lBackend.Url))
 			{
 				lPhone.Menu("A+");
 				lPhone.Tap("Instructions");
@@ -104,7 +96,7 @@ namespace MeldaRa.Tests
 		public void J30_LinksInAPageOpenTheMailAppAndAnotherPage()
 		{
 			using (var lBackend = new Backend())
-			using (var lPhone = SignedIn(lBackend))
+			using (var lPhone = Phone.SignedIn(lBackend.Url))
 			{
 				lPhone.Menu("Instructions");
 				lPhone.WaitFor("[link] Questions? Write to us");

@@ -119,6 +119,15 @@ namespace MeldaRa.Tests
 			return WaitFor("== SignInPage");
 		}
 
+		/// <summary>Starts the app and signs in as ann, the account of the backend's seed.</summary>
+		public static Phone SignedIn(string backend)
+		{
+			var lPhone = Start(backend);
+			lPhone.ToSignIn();
+			lPhone.SignIn("ann", "welcome123");
+			return lPhone;
+		}
+
 		/// <summary>Opens an item of the side menu, closing the icon legend first when it shows.</summary>
 		public string Menu(string item)
 		{

@@ -41,10 +41,8 @@ namespace MeldaRa.Tests
 		public void J03_SignInByUsernameShowsTheMainPageWithTheBuffOfTheDay()
 		{
 			using (var lBackend = new Backend())
-			using (var lPhone = Phone.Start(lBackend.Url))
+			using (var lPhone = Phone.SignedIn(lBackend.Url))
 			{
-				lPhone.ToSignIn();
-				lPhone.SignIn("ann", "welcome123");
 				Assert.Contains("Welcome ann", lPhone.Screen);
 				lPhone.Tap("Got it");
 				lPhone.Tap("[img ichomeselected2]");
