@@ -15,7 +15,6 @@ namespace BelmeTix
 		/// </summary>
 		public class NavigationPolicyArgs : EventArgs
 		{
-			public Uri _Uri;
 			public Action<bool> _Action;
 		}
 
@@ -39,7 +38,7 @@ namespace BelmeTix
 				pDecide (true);
 				return;
 			}
-			NavigationPolicy (this, new XLabs.EventArgs<NavigationPolicyArgs> (new NavigationPolicyArgs () { _Uri = pUri, _Action = pDecide }));
+			NavigationPolicy (this, new XLabs.EventArgs<NavigationPolicyArgs> (new NavigationPolicyArgs () { _Action = pDecide }));
 		}
 	}
 }

@@ -230,8 +230,8 @@ namespace Android.Content.Res
 
 	public class Resources : Java.Lang.Object
 	{
-		/// <summary>The stand-in phone: 1080x1920 pixels at density 2.0.</summary>
-		public virtual Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics { Density = 2.0f, WidthPixels = 1080, HeightPixels = 1920 };
+		/// <summary>The stand-in phone's screen has density 2.0.</summary>
+		public virtual Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics { Density = 2.0f };
 	}
 }
 

@@ -46,12 +46,7 @@ namespace Android.Views
 
 	public class MotionEvent : Java.Lang.Object
 	{
-		public MotionEvent(MotionEventActions action)
-		{
-			Action = action;
-		}
-
-		public MotionEventActions Action { get; private set; }
+		public MotionEventActions Action { get; set; }
 	}
 
 	public enum MeasureSpecMode
@@ -110,15 +105,6 @@ namespace Android.Views
 		}
 
 		public event EventHandler<TouchEventArgs> Touch;
-
-		/// <summary>A finger on the view: the Touch handlers see it first.</summary>
-		public bool DispatchTouchEvent(MotionEvent e)
-		{
-			var lArgs = new TouchEventArgs(true, e);
-			if (Touch != null)
-				Touch(this, lArgs);
-			return lArgs.Handled;
-		}
 
 		public class TouchEventArgs : EventArgs
 		{
@@ -374,8 +360,6 @@ namespace Android.Util
 	public class DisplayMetrics : Java.Lang.Object
 	{
 		public float Density { get; set; }
-		public int WidthPixels { get; set; }
-		public int HeightPixels { get; set; }
 	}
 
 	public static class Log

@@ -148,6 +148,7 @@ namespace MeldaRa.Tests
 				string lTimeline = lPhone.Screen;
 				Assert.True(lTimeline.IndexOf("Physical brain buff completed") < lTimeline.IndexOf("Trophy earned"));
 				Assert.Contains("Take a ten minute walk", lTimeline);
+				Assert.Contains(Rows(lBackend, "Userlog"), l => (string)l["type"] == "timeline" && (string)l["action"] == "buffcomplete" && (string)l["message"] == "ct_physical.1.buff001");
 			}
 		}
 
