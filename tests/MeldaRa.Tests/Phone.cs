@@ -167,6 +167,10 @@ namespace MeldaRa.Tests
 			_Process.Dispose();
 			if (_OwnsData)
 				Directory.Delete(DataDir, true);
+			// What escaped the app's main thread would have ended it on a phone.
+			int lCrash = Log.IndexOf("FATAL EXCEPTION");
+			if (lCrash >= 0)
+				throw new InvalidOperationException("the app crashed:\n" + Log.Substring(lCrash, Math.Min(2000, Log.Length - lCrash)));
 		}
 	}
 }
