@@ -90,6 +90,8 @@ namespace MeldaRa.Tests
 					int lReads = Regex.Matches(lBackend.Log, "GET /tables/Profiles").Count;
 					lPhone.Do("sleep");
 					lPhone.Do("resume");
+					for (int i = 0; i < 50 && Regex.Matches(lBackend.Log, "GET /tables/Profiles").Count == lReads; i++)
+						System.Threading.Thread.Sleep(100);
 					Assert.Equal(lReads + 1, Regex.Matches(lBackend.Log, "GET /tables/Profiles").Count);
 				}
 				System.IO.Directory.Delete(lData, true);
