@@ -5,7 +5,6 @@
 // what crashed. Tap, type and pick act on a line's element as a finger would: a tap goes to the
 // topmost element under it that takes touches.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -40,9 +39,6 @@ namespace AndroidHost
 		}
 
 		public Page CurrentPage { get { return _Activity.CurrentPage; } }
-
-		/// <summary>The URIs the app asked the phone to open since the last command, oldest first.</summary>
-		public List<string> Opened { get { TakeIntents(); return _Opened.ToList(); } }
 
 		private DateTime _Since = DateTime.MinValue;
 
