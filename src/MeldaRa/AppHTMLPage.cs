@@ -193,6 +193,7 @@ namespace MeldaRa
                 VerticalOptions = LayoutOptions.Start,
                 Command = _ReturnCmd
             };
+            _Layout.Children.Add(_ReturnButton, 0, 0);
 
             _Title = new Label()
             {

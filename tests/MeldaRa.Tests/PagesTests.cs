@@ -93,18 +93,23 @@ namespace MeldaRa.Tests
 		}
 
 		[Fact]
-		public void J30_LinksInAPageOpenTheMailAppAndAnotherPage()
+		public void J30_LinksInAPageOpenTheMailAppAndAnotherPageThatGoesBack()
 		{
 			using (var lBackend = new Backend())
-			using (var lPhone = Phone.SignedIn(lBackend.Url))
+			using (var lPhone = Phone.Start(lBackend.Url))
 			{
-				lPhone.Menu("Instructions");
+				lPhone.WaitFor("== LanguagePage");
+				lPhone.Tap("GET STARTED");
 				lPhone.WaitFor("[link] Questions? Write to us");
 				lPhone.Tap("[link] Questions? Write to us");
 				Assert.Contains("[open] mailto:info@meldara.example", lPhone.Screen);
 				lPhone.Tap("[link] Read our top tips");
 				lPhone.WaitFor("== AppHTMLPage \"en-toptips.html\"");
 				lPhone.WaitFor("Ask a friend to join you.");
+				lPhone.Tap("[img icon_arrow_left]");
+				lPhone.WaitFor("== InstructionPage");
+				lPhone.Tap("Next");
+				lPhone.WaitFor("== SignInPage");
 			}
 		}
 	}
