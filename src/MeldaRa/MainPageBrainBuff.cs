@@ -123,8 +123,8 @@ namespace MeldaRa
                                     if (lTrophy != null)
                                     {
                                         lImageStr = lTrophy.Title;
-                                        lTitle = lTrophy.Title;
-                                        lDesc = lTrophy.Description;
+                                        lTitle = TrophyService.Convert(lTrophy.Title);
+                                        lDesc = TrophyService.Convert(lTrophy.Description);
                                     }
                                 }
                             }
@@ -439,7 +439,7 @@ namespace MeldaRa
                         lCompleteTitle = new RxLabel
                         {
                             IsEnabled = false,
-                            Text = Strings.Get(lTrophy.Title),
+                            Text = Strings.Get(TrophyService.Convert(lTrophy.Title)),
                             TextColor = RxColors.GAME_TEXT_COLOR,
                             FontFamily = RxFonts.FontnameTitle,
                             FontSize = (App.IsPhone) ? RxFonts.FontsizeL * 1.05 : RxFonts.FontsizeXL,
@@ -453,7 +453,7 @@ namespace MeldaRa
                         lCompleteDesc = new RxLabel
                         {
                             IsEnabled = false,
-                            Text = Strings.Get(lTrophy.Description),
+                            Text = Strings.Get(TrophyService.Convert(lTrophy.Description)),
                             TextColor = RxColors.GAME_TEXT_COLOR,
                             FontFamily = RxFonts.FontnameThin,
                             FontSize = (App.IsPhone) ? RxFonts.FontsizeMPlus : RxFonts.FontsizeMPlus,

@@ -108,7 +108,7 @@ namespace MeldaRa.Tests
 					lPhone.Tap("Save");
 					if (lCurrent == "wrongpass1")
 					{
-						lPhone.WaitFor("[alert] Change password | Sign-in failed for ann@example.org", 5);
+						lPhone.WaitFor("[alert] Change password | Sign-in failed: check", 5);
 						lPhone.Do("ok");
 					}
 				}
@@ -119,7 +119,7 @@ namespace MeldaRa.Tests
 				lPhone.Type("[entry: Username or e-mail address]", "ann");
 				lPhone.Type("[entry: Password]", "welcome123");
 				lPhone.Tap("SIGN IN");
-				lPhone.WaitFor("[alert] Sign-in failed for ann", 10);
+				lPhone.WaitFor("[alert] Sign-in failed: check", 10);
 				lPhone.Do("ok");
 				lPhone.SignIn("ann", "newsecret1");
 			}

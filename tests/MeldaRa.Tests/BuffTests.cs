@@ -59,6 +59,8 @@ namespace MeldaRa.Tests
 				Done(lPhone);
 				lPhone.WaitFor("Call a friend");
 				Assert.Contains("[img ctnewbie]", lPhone.Screen);
+				Assert.Contains("Newcomer", lPhone.Screen);
+				Assert.Contains("You completed your first brain buff.", lPhone.Screen);
 
 				Assert.Contains(Rows(lBackend, "UserBuff"), b => (string)b["buffid"] == "buff001" && (bool)b["completed"]);
 				Assert.Equal("ctnewbie", (string)Rows(lBackend, "UserTrophy").Single()["title"]);

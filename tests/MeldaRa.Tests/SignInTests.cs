@@ -59,13 +59,13 @@ namespace MeldaRa.Tests
 			{
 				lPhone.ToSignIn();
 				lPhone.Tap("SIGN IN");
-				Assert.Contains("[alert] Error | Sign-in failed for", lPhone.Screen);
+				Assert.Contains("[alert] Error | Sign-in failed: check the username and password.", lPhone.Screen);
 				lPhone.Do("ok");
 
 				lPhone.Type("[entry: Username or e-mail address]", "ann");
 				lPhone.Type("[entry: Password]", "welcome124");
 				lPhone.Tap("SIGN IN");
-				lPhone.WaitFor("[alert] Sign-in failed for ann: check the username and password.");
+				lPhone.WaitFor("[alert] Sign-in failed: check the username and password.");
 				lPhone.Do("ok");
 
 				lPhone.SignIn("ann@example.org", "welcome123");
