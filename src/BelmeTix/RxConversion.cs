@@ -87,7 +87,7 @@ namespace BelmeTix
 
 				if (ti > pEdge)
 				{
-					return ti;
+					return ti * 100;
 				}
 
 				i = i + 1;
@@ -457,7 +457,7 @@ namespace BelmeTix
 				idx = Param.IndexOf(KeyValueDelimiter);
 				if (idx >= 0)
 				{
-					ht.Add(Param.Substring(0, idx).Trim(), Param.Substring(idx + 1));
+					ht[Param.Substring(0, idx).Trim()] = Param.Substring(idx + 1);
 				}
 			}
 			return ht;
@@ -476,7 +476,7 @@ namespace BelmeTix
 					idx = Param.IndexOf(KeyValueDelimiter);
 					if (idx >= 0)
 					{
-						ht.Add(Param.Substring(0, idx).Trim(), Param.Substring(idx + 1));
+						ht[Param.Substring(0, idx).Trim()] = Param.Substring(idx + 1);
 					}
 				}
 			}
@@ -494,7 +494,7 @@ namespace BelmeTix
 				idx = Param.IndexOf(KeyValueDelimiter);
 				if (idx >= 0)
 				{
-					ht.Add(Param.Substring(0, idx).Trim(), Param.Substring(idx + 1));
+					ht[Param.Substring(0, idx).Trim()] = Param.Substring(idx + 1);
 				}
 			}
 			return ht;
@@ -830,7 +830,7 @@ namespace BelmeTix
 
 			foreach (byte b in byteBuffer)
 			{
-				builder.Append(b.ToString("x4").PadLeft(4, '0').ToLower());
+				builder.Append(b.ToString("x2").PadLeft(2, '0').ToLower());
 			}
 
 			return builder.ToString();

@@ -335,8 +335,8 @@ namespace BelmeTix
             {
                 if (mLabel != null)
                 {
-                    mLabel.TranslationX = value.HorizontalThickness;
-                    mLabel.TranslationY = value.VerticalThickness;
+                    mLabel.TranslationX = value.Left;
+                    mLabel.TranslationY = value.Top;
                 }
             }
         }
@@ -539,15 +539,14 @@ namespace BelmeTix
                     await this.FadeTo(0.5, 50, Easing.CubicInOut);
                     await this.FadeTo(1.0, 50, Easing.CubicIn);
 
-                    // Command takes precedence over Clicked. Clicked gets the inner button's
-                    // command parameter as sender, not this control.
+                    // Command takes precedence over Clicked. Clicked gets this control as sender.
                     if (Command != null)
                     {
                         Command.Execute(CommandParameter);
                     }
                     else if (Clicked != null)
                     {
-                        Clicked(o, new EventArgs());
+                        Clicked(this, new EventArgs());
                     }
                 })
             };

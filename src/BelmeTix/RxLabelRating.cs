@@ -337,8 +337,8 @@ namespace BelmeTix
 							// Walks Values in order: entries up to and including the chosen one
 							// get ImageHighlite, later ones ImageNormal. Values "1".."5" with "3"
 							// chosen lights 1, 2 and 3. A value not in the list is still stored in
-							// _Selected and lights every star.
-							foreach (string xStr in _Values)
+							// _Selected and lights every star. Without Values no star is painted.
+							foreach (string xStr in _Values ?? new List<string>())
 							{
 								if (xSet)
 								{

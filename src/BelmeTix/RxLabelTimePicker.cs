@@ -305,12 +305,11 @@ namespace BelmeTix
 			{		
 				BackgroundColor = Color.White
 			};
-			// Any property change on the picker raises OnTimeChanged, not only Time, so handlers
-			// can see the same time more than once and must tolerate repeats.
+			// Only a change of the picker's Time raises OnTimeChanged.
 			mTimePicker.PropertyChanged += (sender, e) =>
 			{ 
 				// 値変化を親に通知する
-				if (OnTimeChanged != null) { OnTimeChanged(mTimePicker.Time); }
+				if (OnTimeChanged != null && e.PropertyName == TimePicker.TimeProperty.PropertyName) { OnTimeChanged(mTimePicker.Time); }
 			};
 
 			// Setting Orientation builds the first layout, so this must stay after both children

@@ -98,13 +98,15 @@ namespace BelmeTix
 		}
 
 		/// <summary>
-		/// A second call while running is ignored, so the first interval stays in effect.
+		/// A second call while running keeps the first interval, and cancels a Stop that the timer
+		/// has not seen yet.
 		/// </summary>
 		public void Start ( int pTimeOutMilliSecs )
 		{
 			if (_TimerStarted)
 			{
 				Console.WriteLine("RxStateList: Start : already started");
+				mStopFlag = false;
 				return;
 			}
 			_TimerStarted = true;
@@ -193,11 +195,10 @@ namespace BelmeTix
 			{
 				bool lChanged = false;
 
-				// Peek reads the oldest entry, not the newest, so the change test is against the
-				// first state recorded.
+				// The change test is against the newest entry, the state recorded last.
 				if ( mStateHistory.Count > 0 )
 				{
-					RxStateHistory h = mStateHistory.Peek ();
+					RxStateHistory h = mStateHistory.ToArray () [ mStateHistory.Count - 1 ];
 					if ( h != null )
 						if ( h.mState.mNameStr != pState.mNameStr )
 							lChanged = true;
@@ -259,13 +260,14 @@ namespace BelmeTix
 		}
 
 		/// <summary>
-		/// Compares by reference; the log lines read mState and so need a current state.
+		/// Compares by reference; the log lines name the current state, or "Unknown state." before
+		/// one is set.
 		/// </summary>
 		public int GetIndex ( RxState pState )
 		{
 			if ( pState == null )
 			{
-				Console.WriteLine("GetIndex(" +mOriginStr+ "):"+mState.mNameStr + "State is null");
+				Console.WriteLine("GetIndex(" +mOriginStr+ "):"+GetCurrentState() + "State is null");
 				return -1;
 			}
 
@@ -276,7 +278,7 @@ namespace BelmeTix
 					return i;
 				}
 			}
-			Console.WriteLine("GetIndex(" +mOriginStr+ "):"+ mState.mNameStr + "State is not found");
+			Console.WriteLine("GetIndex(" +mOriginStr+ "):"+ GetCurrentState() + "State is not found");
 			return -1;
 		}
 
@@ -287,7 +289,7 @@ namespace BelmeTix
 		{
 			if ( string.IsNullOrEmpty( pState) )
 			{
-				Console.WriteLine("GetIndex(" +mOriginStr+ "):"+ mState.mNameStr + "State is null");
+				Console.WriteLine("GetIndex(" +mOriginStr+ "):"+ GetCurrentState() + "State is null");
 				return -1;
 			}
 
@@ -298,7 +300,7 @@ namespace BelmeTix
 					return i;
 				}
 			}
-			Console.WriteLine("GetIndex(" +mOriginStr+ "):"+ mState.mNameStr + "State ["+pState+"]is not found");
+			Console.WriteLine("GetIndex(" +mOriginStr+ "):"+ GetCurrentState() + "State ["+pState+"]is not found");
 			return -1;
 		}
 
@@ -340,7 +342,7 @@ namespace BelmeTix
 		{
 			if (pIndex <0 || pIndex>= mStateList.Count)
 			{
-				Console.WriteLine("Setting state (" +mOriginStr+ "):"+mState.mNameStr+ "index out of range:"+pIndex);
+				Console.WriteLine("Setting state (" +mOriginStr+ "):"+GetCurrentState()+ "index out of range:"+pIndex);
 				return;
 			}
 

@@ -49,12 +49,13 @@ namespace BelmeTix
 		}
 
 		/// <summary>
-		/// Because the clock is time of day, a state entered before midnight gives a negative value
-		/// after it, e.g. 5 - 86395 = -86390.
+		/// Because the clock is time of day, a state entered before midnight gives a negative
+		/// difference after it, e.g. 5 - 86395 = -86390; a day is added back to give 10.
 		/// </summary>
 		public float GetTimeActive ()
 		{
-			return ( (float) DateTime.Now.TimeOfDay.TotalSeconds - mStateTime );
+			float lTime = (float) DateTime.Now.TimeOfDay.TotalSeconds - mStateTime;
+			return lTime < 0 ? lTime + 86400 : lTime;
 		}
 
 

@@ -115,6 +115,7 @@ namespace BelmeTix
 					var pKey = pURL.Replace ("https://", "").Replace ("http://", "").Replace ("/", "_");					
 					_ImageURLStr = pURL;
 					_Downloader = new RxWebImageReader (pKey, UseCache);
+					var lDownloader = _Downloader;
 
 					if (!_Downloader.IsCached ()) {
 
@@ -122,14 +123,14 @@ namespace BelmeTix
 							
 							Console.WriteLine("Image started downloaded:"+pURL);
 
-							await _Downloader.Load (pURL, "");
+							await lDownloader.Load (pURL, "");
 							Console.WriteLine("done Image started downloaded:"+pURL);
 
 
 
 							// On a failed download the activity indicator stays up and _EndLoading
-							// is not raised.
-							if (_Downloader._ResultIsGood) {
+							// is not raised. A source cleared or replaced meanwhile is not shown.
+							if (lDownloader == _Downloader && lDownloader._ResultIsGood) {
 								ShowImageCache ();
 
 							}

@@ -51,13 +51,13 @@ namespace BelmeTix
 		}
 
 		/// <summary>
-		/// Marks the result good when the file exists, without reading it into _Buffer.
+		/// Reads the file into _Buffer when it exists, and marks the result good when that worked.
 		/// </summary>
 		public Xamarin.Forms.ImageSource GetImageSourceFromCache ()
 		{
 			if ( IsCached())
 			{
-				_ResultIsGood = true;
+				_ResultIsGood = LoadFromCache ();
 				return Xamarin.Forms.ImageSource.FromFile ( GetFilePath("GetImageSourceFromCache"));
 			}
 			return null;

@@ -16,7 +16,7 @@ namespace BelmeTix
 
     public void Add(string pTagStr, string pContentStr)
     {
-      mString.AppendFormat("<{0}>{1}</{0}>\0", pTagStr, pContentStr);
+      mString.AppendFormat("<{0}>{1}</{0}>\0", pTagStr, System.Security.SecurityElement.Escape(pContentStr));
     }
 
     public override string ToString()

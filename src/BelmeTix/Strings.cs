@@ -254,7 +254,7 @@ namespace BelmeTix
 		public static string EntryZorgPasswordVerify { get{ return Strings.ReturnTxt ("EntryZorgPasswordVerify"); } } 
 		public static string EntryZorgCoupling { get{ return Strings.ReturnTxt ("EntryZorgCoupling"); } } 
 		public static string Loading { get{ return Strings.ReturnTxt ("Loading"); } } 
-		public static string Registreren { get{ return Strings.ReturnTxt (""); } } 
+		public static string Registreren { get{ return Strings.ReturnTxt ("Registreren"); } } 
 		public static string RegistrerenHelp { get{ return Strings.ReturnTxt ("RegistrerenHelp"); } } 
 		public static string InfoTitle { get{ return Strings.ReturnTxt ("InfoTitle"); } } 
 		public static string Instellingen { get{ return Strings.ReturnTxt ("Instellingen"); } } 
@@ -891,7 +891,7 @@ namespace BelmeTix
 		public static string GetWord(string pText, string pKeyStart, string pKeyEnd)
 		{
 			int indA = pText.IndexOf (pKeyStart);
-			int indAend = pText.IndexOf (pKeyEnd);
+			int indAend = indA < 0 ? -1 : pText.IndexOf (pKeyEnd, indA + pKeyStart.Length);
 			if (indA < 0 || indAend < 0) {
 				return null;
 			}

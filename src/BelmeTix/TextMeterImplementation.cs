@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Android.Widget;
 using Android.Views;
 using TextView = Android.Widget.TextView;
@@ -19,14 +20,13 @@ namespace BelmeTix
     {
         Size ITextMeter.MeasureTextSize(string text, double width, double fontSize, string fontName) => MeasureTextSize(text, width, fontSize, fontName);
 
-        static Typeface textTypeface;
+        static Dictionary<string, Typeface> textTypefaces = new Dictionary<string, Typeface>();
 
         public static Size MeasureTextSize(string text, double width, double fontSize, string fontName = null)
         {
 
             var textView = new TextView(Android.App.Application.Context);
-            // Only the first non-null font name is ever loaded; later calls with a different name
-            // still get that first cached typeface.
+            // Each font name is loaded once and then taken from the cache.
             textView.Typeface = GetTypeface(fontName);
             textView.SetText(text, TextView.BufferType.Normal);
             // Size is in raw pixels, so callers must pass a pixel size, not a scaled one.
@@ -42,7 +42,7 @@ namespace BelmeTix
 
         }
 
-        static Typeface GetTypeface(string fontName) => fontName == null ? Typeface.Default : textTypeface ?? (textTypeface = Typeface.Create(fontName, TypefaceStyle.Normal));
+        static Typeface GetTypeface(string fontName) => fontName == null ? Typeface.Default : textTypefaces.TryGetValue(fontName, out Typeface lTypeface) ? lTypeface : (textTypefaces[fontName] = Typeface.Create(fontName, TypefaceStyle.Normal));
 
     }
 }

@@ -35,11 +35,13 @@ namespace MeldaRa.Tests
 		{
 			Assert.Equal("no.such.key", Strings.Get("no.such.key"));
 			Assert.Null(Strings.Get(null));
+			Assert.Equal(Strings.Get("Registreren"), Strings.Registreren);
 		}
 
 		[Fact]
 		public void StateListGotoRequestAndNext()
 		{
+			Assert.False(new RxStateList("empty").Next());
 			var lRuns = new List<string>();
 			var lStates = new RxStateList("test");
 			foreach (string lName in new[] { "A", "B", "C" })
@@ -59,6 +61,24 @@ namespace MeldaRa.Tests
 		}
 
 		[Fact]
+		public void StateListStartAfterStopKeepsTheTimerRunning()
+		{
+			int lTicks = 0;
+			var lStates = new RxStateList("timer");
+			lStates.Add(RxState.UPDATE, "T", (s, t) => { lTicks++; return 0; });
+			lStates.Goto("T");
+			lStates.Start(10);
+			lStates.Stop();
+			lStates.Start(10);
+			Android.OS.Looper.MainLooper.RunFor(System.TimeSpan.FromMilliseconds(200));
+			Assert.True(lStates.IsRunning());
+			Assert.True(lTicks > 0);
+			lStates.Stop();
+			Android.OS.Looper.MainLooper.RunFor(System.TimeSpan.FromMilliseconds(50));
+			Assert.False(lStates.IsRunning());
+		}
+
+		[Fact]
 		public void Base64AndParameterHelpers()
 		{
 			string lEncoded = RxConversion.Base64Encode("jürgen@example.org");
@@ -72,6 +92,28 @@ namespace MeldaRa.Tests
 			Assert.Equal(7, RxConversion.ExtractIntParam(lParams, "b", 7));
 			Assert.Equal(7, RxConversion.ExtractIntParam(lParams, "c", 7));
 			Assert.Equal(255, RxConversion.ExtractIntParam("ff", 0, 16));
+
+			Assert.Equal("900150983cd24fb0d6963f7d28e17f72", RxConversion.GetMD5String("abc"));
+			Assert.True(RxConversion.SimpleComputeSimilarityStrs("bdfghk", "lmnprs", 0.5f) > RxConversion.SimpleComputeSimilarityStrs("banana", "bandana", 0.5f));
+		}
+
+		[Fact]
+		public void ACachedImageIsReadBack()
+		{
+			string lName = "meldara-test-" + System.Guid.NewGuid().ToString("N") + ".png";
+			string lPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), lName);
+			System.IO.File.WriteAllBytes(lPath, new byte[] { 1, 2, 3 });
+			try
+			{
+				var lReader = new RxWebImageReader(lName);
+				Assert.NotNull(lReader.GetImageSourceFromCache());
+				using (var lStream = lReader.GetStream())
+					Assert.Equal(3, lStream.Length);
+			}
+			finally
+			{
+				System.IO.File.Delete(lPath);
+			}
 		}
 	}
 }

@@ -27,8 +27,6 @@ namespace BelmeTix.Droid
 
             if (Control != null)
             {
-                // Runs the base handler a second time before applying colours.
-                base.OnElementChanged(e);
                 if (Control != null)
                 {
                     Control.SetBackgroundColor(Android.Graphics.Color.White);

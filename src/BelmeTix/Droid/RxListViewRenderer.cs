@@ -165,7 +165,7 @@ namespace BelmeTix.Droid
 				if (topView != null)
 				{
 					int currentTopOffset = (topView == null) ? 0 : topView.Top - _droidListView.PaddingTop;
-					int bottomOffset = currentTopOffset + topView.Height - _droidListView.PaddingTop;
+					int bottomOffset = currentTopOffset + topView.Height;
 
 					// The first visible row moved to an earlier row, so snap one row before it,
 					// but never below 0.

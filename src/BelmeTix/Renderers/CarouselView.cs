@@ -39,8 +39,7 @@ namespace BelmeTix.Renderers
 
             ViewItem viewItem;
 
-            // Builds a new page only when no recycled one is free; recycled pages keep their first
-            // layout size.
+            // Builds a new page only when no recycled one is free.
             if (mCache.Count == 0)
             {
                 viewItem = new ViewItem();
@@ -48,14 +47,14 @@ namespace BelmeTix.Renderers
                 viewItem.Renderer = Platform.CreateRenderer(viewItem.View);
 
                 viewItem.View.Parent = this.Element;
-                // Laid out at the carousel's size at creation time, so a later resize is not
-                // applied to pages already built.
-                viewItem.View.Layout(new Rectangle(0, 0, Element.Width, Element.Height));
             }
             else
             {
                 viewItem = mCache.Pop();
             }
+            // Laid out at the carousel's size each time a page is handed out, so new and recycled
+            // pages follow a resize.
+            viewItem.View.Layout(new Rectangle(0, 0, Element.Width, Element.Height));
 
             // A failed binding is only logged, so the page still shows, without data.
             try {
