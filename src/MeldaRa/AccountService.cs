@@ -439,7 +439,7 @@ namespace MeldaRa
 						"&userToken=" + lToken +
 						"&token=" + "YOUR_RESET_TOKEN";
 
-						if (await lSendFile.Load(Strings.Get("http://reset.example/online-app/reset-pwd.php"), lSecSendStr))
+						if (await lSendFile.Load(Strings.Get("https://reset.example/online-app/reset-pwd.php"), lSecSendStr))
 						{
 							lRoot = JObject.Parse(lSendFile._MsgStr);
 							ErrorCode = RxConversion.ExtractIntParam(lRoot["error"].ToString(), 0);
@@ -513,6 +513,10 @@ namespace MeldaRa
 					}
                 }
             }
+			else
+			{
+				ErrorCode = 1;
+			}
 
 			return ErrorCode != 0 ? "error" : "";
 		}
@@ -648,8 +652,8 @@ namespace MeldaRa
 					}
 				}
 
-				Console.WriteLine("AccountRegister: result:" + lResult._Error + ":" + lResult.GetStr("str", ""));
-				return (lResult._Error == 0);
+				Console.WriteLine("AccountRegister: result:" + lResult?._Error + ":" + lResult?.GetStr("str", ""));
+				return (lResult != null && lResult._Error == 0);
 			}
 		}
 

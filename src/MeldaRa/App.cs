@@ -71,14 +71,14 @@ namespace MeldaRa
 				{
 					try
 					{
-						// Strings are loaded for the raw value, not the normalized one.
+						// Strings are loaded for the raw value in lower case, not the normalized one.
 						Strings.Instance.Load(value);
-						ExtraLanguage.AddAndReplaceStrings(value);
-                        // This check is case-sensitive, unlike the one above, so "DE" loads German
-                        // strings but stores "en".
-                        if (String.Compare(value, "en") == 0 || String.Compare(value, "de") == 0 || String.Compare(value, "fr") == 0)
+						ExtraLanguage.AddAndReplaceStrings(value?.ToLower());
+                        // This check ignores case, like the one above, so "DE" loads German strings
+                        // and stores "de".
+                        if (String.Compare(value, "en", true) == 0 || String.Compare(value, "de", true) == 0 || String.Compare(value, "fr", true) == 0)
                         {
-							_Language = value;
+							_Language = value.ToLower();
                         }
                         else
                         {

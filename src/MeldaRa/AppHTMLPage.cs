@@ -491,7 +491,7 @@ namespace MeldaRa
             if (_Layout != null)
             {
                 _Layout.Children.Remove(_ReturnButton);
-                if (pIsPopup)
+                if (pIsPopup && _PushView != null)
                 {
                     _Layout.Children.Add(_PushView, 0, _Layout.ColumnDefinitions.Count, 0, _Layout.RowDefinitions.Count);
                 }
@@ -506,6 +506,7 @@ namespace MeldaRa
             }
             set
             {
+                _IsPopup = value;
                 InitPopup(value);
             }
         }
@@ -617,8 +618,9 @@ namespace MeldaRa
                     _Url = "";
 
             // Clearing the stored HTML means Pop will not fall back to an old HTML string after a
-            // plain URL load.
-            _HTMLStr = "";
+            // plain URL load. A load from Pop keeps it, so the last step back rebuilds the HTML page.
+            if (!_FromPop)
+                _HTMLStr = "";
 
             //check for exactly the same URL 
             if (string.Compare(_Url, pURLStr, true) != 0)
@@ -678,14 +680,16 @@ namespace MeldaRa
                 return;
             }
 
-            _Url = String.IsNullOrEmpty(pUrl) ? "about:blank" : (!pUrl.ToLower().Contains("http:") && !pUrl.ToLower().Contains("https:")) && !_IsRes ? Constants.ProductBaseurl + pUrl : pUrl;
-            _BaseUrl = RxUtils.GetBaseURL(_Url);
-            _DecacheStr = _Url.Contains(Constants.ProductBaseurl) ? (pUrl.Contains("?") ? "&cclear=" : "?cclear=") + DateTime.Now.TimeOfDay.TotalSeconds : "";
+            // The address is kept in a local: LoadURL compares it with _Url, the address shown now,
+            // and sets _Url itself when it loads.
+            string lUrl = String.IsNullOrEmpty(pUrl) ? "about:blank" : (!pUrl.ToLower().Contains("http:") && !pUrl.ToLower().Contains("https:")) && !_IsRes ? Constants.ProductBaseurl + pUrl : pUrl;
+            _BaseUrl = RxUtils.GetBaseURL(lUrl);
+            _DecacheStr = lUrl.Contains(Constants.ProductBaseurl) ? (pUrl.Contains("?") ? "&cclear=" : "?cclear=") + DateTime.Now.TimeOfDay.TotalSeconds : "";
 
             _IsResourceUrl = false;
             _IsHTMLString = false;
 
-            LoadURL(_Url);
+            LoadURL(lUrl);
         }
         #endregion
     }

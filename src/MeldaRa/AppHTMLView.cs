@@ -447,7 +447,7 @@ namespace MeldaRa
 				// The return button is removed whether or not the view is a popup.
 				_Layout.Children.Remove(_ReturnButton);
 
-				if (pIsPopup)
+				if (pIsPopup && _PushView != null)
 				{
 					_Layout.Children.Add(_PushView, 0, _Layout.ColumnDefinitions.Count, 0, _Layout.RowDefinitions.Count);
 				}
@@ -553,8 +553,11 @@ namespace MeldaRa
 			}
 
 			// A URL load drops any stored markup so a later Pop does not restore the old HTML
-			// string.
-			_HTMLStr = "";
+			// string. A load from Pop keeps it, so the last step back rebuilds the HTML page.
+			if (!_FromPop)
+			{
+				_HTMLStr = "";
+			}
 			if (string.Compare(_Url, pURLStr, true) != 0)
 			{
 				_WebView.Source = new UrlWebViewSource { Url = pURLStr };
@@ -603,13 +606,15 @@ namespace MeldaRa
 				return;
 			}
 
-			_Url = string.IsNullOrEmpty(pUrl) ? "about:blank" : !(pUrl.ToLower().Contains("http:") || pUrl.ToLower().Contains("https:")) && !lIsResource ? Constants.ProductBaseurl + pUrl : pUrl;
-			_BaseUrl = BelmeTix.RxUtils.GetBaseURL(_Url);
-			_DecacheStr = _Url.Contains(Constants.ProductBaseurl) ? ((pUrl.Contains("?")) ? "&cclear=" : "?cclear=") + DateTime.Now.TimeOfDay.TotalSeconds : "";
+			// The address is kept in a local: LoadURL compares it with _Url, the address shown now,
+			// and sets _Url itself when it loads.
+			var lUrl = string.IsNullOrEmpty(pUrl) ? "about:blank" : !(pUrl.ToLower().Contains("http:") || pUrl.ToLower().Contains("https:")) && !lIsResource ? Constants.ProductBaseurl + pUrl : pUrl;
+			_BaseUrl = BelmeTix.RxUtils.GetBaseURL(lUrl);
+			_DecacheStr = lUrl.Contains(Constants.ProductBaseurl) ? ((pUrl.Contains("?")) ? "&cclear=" : "?cclear=") + DateTime.Now.TimeOfDay.TotalSeconds : "";
 			_IsResourceUrl = false;
 			_IsHTMLString = false;
 
-			LoadURL(_Url);
+			LoadURL(lUrl);
 
 		}
 	}

@@ -460,8 +460,9 @@ namespace MeldaRa
             // Bowbar.
             int lStartCompleted = 0;
             int lSteps = 20;
-            double lRatioStart = (double)lStartCompleted / (double)lTotal;
-            double lRatioEnd = (double)lCompleted / (double)lTotal;
+            // A category without valid buffs shows 0%.
+            double lRatioStart = lTotal > 0 ? (double)lStartCompleted / (double)lTotal : 0;
+            double lRatioEnd = lTotal > 0 ? (double)lCompleted / (double)lTotal : 0;
             double lRatioStep = (lRatioEnd - lRatioStart) / lSteps;
             for (int i = 0; i < lSteps; i++)
             {

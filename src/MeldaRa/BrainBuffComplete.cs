@@ -347,7 +347,8 @@ namespace MeldaRa {
                 _TitleName = "";
                 // Categories containing "app" use a generic text. The others use a share title
                 // keyed by the category without "ct_".
-                _TitleDesc = _CurrentUserBuff.Category.Contains("app") ? Strings.Get("timeline.buffcompleted") : Strings.Get("dashboard.facebook.sharetitle." + _CurrentUserBuff.Category.Replace("ct_", ""));
+                if(_CurrentUserBuff != null)
+                    _TitleDesc = _CurrentUserBuff.Category.Contains("app") ? Strings.Get("timeline.buffcompleted") : Strings.Get("dashboard.facebook.sharetitle." + _CurrentUserBuff.Category.Replace("ct_", ""));
                 
             }
             
@@ -382,7 +383,7 @@ namespace MeldaRa {
             Device.BeginInvokeOnMainThread(async()=> {
 
                 this.FadeTo(0, _FADESPEED, Easing.SinOut);
-                await _Window.ScaleTo(1, _FADESPEED, Easing.SinOut);
+                await _Window.ScaleTo(0, _FADESPEED, Easing.SinOut);
         
                 // The overlay is removed from the parent after the animation, so a later Open can
                 // add it again without duplicating it.

@@ -224,7 +224,7 @@ namespace MeldaRa
         {
             RxLabelDatePicker lEntry = new RxLabelDatePicker()
             {
-                Text = Strings.DayOfBirth,
+                Text = pTitle,
                 Value = pValue,
                 TextColor = RxColors.DESKTOP_TEXT_COLOR,
                 FontFamily = RxFonts.FontnameThick,

@@ -138,12 +138,18 @@ namespace MeldaRa
 					InstructionPage lNextPage = new InstructionPage(false/*asOverlay*/);
 					this.Navigation.InsertPageBefore(lNextPage, this);
 
-					// This page is popped only once the next page reports that it is ready. If it
-					// is not ready, this page stays on top and the guard is released so the user
-					// can tap confirm again.
+					// This page is popped only once the next page reports that it is ready, and
+					// then stops following language changes. If it is not ready, the inserted page
+					// is removed again, this page stays on top and the guard is released so the
+					// user can tap confirm again.
 					if (await lNextPage.IsReady())
 					{
 						await this.Navigation.PopAsync();
+						App.Instance.OnLanguageChanged -= OnLanguageChanged;
+					}
+					else
+					{
+						this.Navigation.RemovePage(lNextPage);
 					}
 
 					this._BtnPressed = false;
@@ -220,8 +226,7 @@ namespace MeldaRa
 				this.Create();
 			}
 
-			// The handler is attached here and never detached, so the app instance keeps this page
-			// alive after it is popped.
+			// The handler is attached here and detached when confirm pops this page.
 			App.Instance.OnLanguageChanged += OnLanguageChanged;
 		}
 

@@ -389,7 +389,9 @@ namespace MeldaRa
 
         private void OnLanguageChanged(object pObject, EventArgs pArgs)
         {
-            OnAccountChanged(this, null);
+            // After sign-out there is no account to rebuild the window from.
+            if (AccountService.Instance.Account != null)
+                OnAccountChanged(this, null);
         }
 
         /// <summary>
@@ -664,7 +666,7 @@ namespace MeldaRa
                     {
                         // Sizes the link button from the measured width plus large padding on each
                         // side.
-                        Size lSize = lTextMeter.MeasureTextSize(lTipsButton.Text, Preferences.ScreenWidth, lTipsButton.FontSize, lTipsButton.FontFamily);
+                        Size lSize = lTextMeter.MeasureTextSize(lLinkButton.Text, Preferences.ScreenWidth, lLinkButton.FontSize, lLinkButton.FontFamily);
                         lLinkButton.WidthRequest = lSize.Width + Preferences._PaddingLarge * 2;
                     }
 

@@ -522,8 +522,9 @@ namespace MeldaRa
 					};
 				}
 
-				// The overview is refreshed on every rebuild, whichever branch ran.
-				_Brainbow.Update();
+				// The overview is refreshed on every rebuild, whichever branch ran, when it was built.
+				if (_Brainbow != null)
+					_Brainbow.Update();
 			});
 		}
 

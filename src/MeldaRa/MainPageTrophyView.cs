@@ -183,7 +183,7 @@ namespace MeldaRa
             {
                 _ButtonPressed = true;
                 var lTrophy = _ListView.SelectedItem as TrophyViewModel;
-                if (lTrophy != null)
+                if (lTrophy != null && lTrophy.Trophy != null)
                 {
                     RxStats.LogAction("listitempressed", "Trophy." + lTrophy.Trophy.Title, "", "", "", "");
                 }

@@ -204,6 +204,9 @@ namespace MeldaRa
                 catch (Exception ex)
                 {
                     Console.WriteLine("disabled:" + ex);
+                    DialogService.HideLoading();
+                    IsEnabled = true;
+                    _ButtonPressed = false;
                 }
             });
             _PasswordCmd = new Command(async o =>
@@ -618,6 +621,8 @@ namespace MeldaRa
 
 	    private void FillProfiles()
 	    {
+	        if (AccountService.Instance.Account == null)
+	            return;
 	        FirstName = AccountService.Instance.Account.Name;
 	        LastName = AccountService.Instance.Account.SurName;
 	        Email = AccountService.Instance.Account.Email;

@@ -350,7 +350,7 @@ namespace MeldaRa
             {
                 this.FadeTo(0, _FADESPEED, Easing.SinOut);
 
-                await _Window.ScaleTo(1.0, _FADESPEED, Easing.SinOut);
+                await _Window.ScaleTo(0, _FADESPEED, Easing.SinOut);
 
                 // Hiding and detaching wait for the awaited animation, so the overlay stays in the
                 // parent's children until the animation ends; Open adds it again on each call.

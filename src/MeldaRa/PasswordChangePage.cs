@@ -107,30 +107,37 @@ namespace MeldaRa
 					{
 						UserDialogs.Instance.HideLoading();
 
-						// The e-mail lookup runs only for input containing '@', in lower case;
-						// other input leaves lValidEmail false and ends at the e-mail alert. The
-						// username lookup always runs with the text as typed.
+						// The e-mail lookup runs only for input containing '@', in lower case. The
+						// username lookup always runs with the text as typed. Either one found is
+						// enough: an unknown address ends at the e-mail alert, any other unknown
+						// input at the username alert.
 						Boolean lValidEmail = (FirstName.Contains("@")) ? await AccountService.Instance.AccountEmailExists( FirstName.ToLower() ) : false;
 						Boolean lValidUsername = await AccountService.Instance.AccountNameExists(FirstName);
 
-						if( !lValidEmail )
+						if( !lValidEmail && FirstName.Contains("@") )
 						{
 							UserDialogs.Instance.HideLoading();
 							await UserDialogs.Instance.AlertAsync(BelmeTix.Strings.Get("registerCommand.email.unique"), "", BelmeTix.Strings.OK);
-						} else if ( !lValidUsername )
+						} else if ( !lValidEmail && !lValidUsername )
 						{
 							UserDialogs.Instance.HideLoading();
 							await UserDialogs.Instance.AlertAsync(BelmeTix.Strings.Get("registerCommand.username.unique"), "", BelmeTix.Strings.OK);
 						} else
 						{
-							// After the request, the entry and submit button are hidden, so the
-							// page cannot send a second request.
-							await AccountService.Instance.RequestResetPassword( FirstName ); 
+							// After a request that went through, the entry and submit button are
+							// hidden, so the page cannot send a second request. A failed one can be
+							// tried again.
+							if (string.IsNullOrEmpty(await AccountService.Instance.RequestResetPassword( FirstName )))
+							{
+								_Instructions.Text = BelmeTix.Strings.Get("spring.security.ui.forgotPassword.sent"); 
 
-							_Instructions.Text = BelmeTix.Strings.Get("spring.security.ui.forgotPassword.sent"); 
-
-							mEntryFirstName.IsVisible = false;
-							PasswordBtn.IsVisible = false;
+								mEntryFirstName.IsVisible = false;
+								PasswordBtn.IsVisible = false;
+							}
+							else
+							{
+								await UserDialogs.Instance.AlertAsync(BelmeTix.Strings.ErrorAndTryAgain, BelmeTix.Strings.ErrorTitle, BelmeTix.Strings.OK);
+							}
 						}
 						// The flag is cleared on both branches so the buttons work again after an
 						// alert.

@@ -552,13 +552,14 @@ namespace MeldaRa
        // Only "key" questions have a sub question; for other types this does nothing.
        if(Profiles != null && Profiles.Type == "key")
        {
-         // Stops at the first item whose Key matches SubKey; that item's cell must already be
-         // bound, since its View is used directly.
+         // Stops at the first item whose Key matches SubKey; its row changes only while a cell
+         // is bound to that item, since the cell's View is used directly.
          foreach(ProfileViewModel lItem in _ParentList)
          {
            if(lItem.Key == Profiles.SubKey)
            {
-             lItem.Cell.View.IsVisible = pBool;
+             if(lItem.Cell != null && lItem.Cell.BindingContext == lItem)
+               lItem.Cell.View.IsVisible = pBool;
              return;
            }
          }

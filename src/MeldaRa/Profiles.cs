@@ -50,7 +50,7 @@ namespace MeldaRa
 			catch (Exception ex)
 			{
 				Console.WriteLine("Profiles.LoadProfiles exception: " + ex);
-				Table.Clear();
+				Table = new Dictionary<string, Profiles>();
 			}
 			return true;
 		}
@@ -79,7 +79,7 @@ namespace MeldaRa
 			catch (Exception ex)
 			{
 				Console.WriteLine("Profiles.LoadProfiles exception: " + ex);
-				Table.Clear();
+				Table = new Dictionary<string, ExtraLanguage>();
 			}
 			return true;
 		}

@@ -285,8 +285,8 @@ namespace MeldaRa
 		        {
                     DialogService.HideLoading();
                     DialogService.Alert(Strings.ErrorTitle, vErrorStr);
+			        _ButtonPressed = false;
 		        }
-			    _ButtonPressed = false;
             });
 
             // Asks for an e-mail address and requests a confirmation code for it. A cancelled or
@@ -316,7 +316,7 @@ namespace MeldaRa
 						else
 						{
 							await UserDialogs.Instance.AlertAsync(String.Format(Strings.Get("registerCommand.email.blank"),AppSettings.LastEnteredEmail), 
-								Strings.Get("ErrorTitle"), Strings.Get("OK"));
+								Strings.Get("RequestConfirmCodeDlgTitle"), Strings.Get("OK"));
 						}
 			    	}
 			        _ButtonPressed = false;
@@ -878,7 +878,7 @@ namespace MeldaRa
             {
                 Regex regex;
                 Match match;
-                regex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,4})+)$");
+                regex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
                 match = regex.Match(pStr);
                 if (match.Success)
                     Console.WriteLine("match results: " + match.Groups[1].Value);

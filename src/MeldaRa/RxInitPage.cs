@@ -67,6 +67,7 @@ namespace MeldaRa
 			{
 				return false;
 			}			
+			_IsBusy = true;
 
 			var newAccount = new Account
 			{
@@ -99,6 +100,7 @@ namespace MeldaRa
 						else
 						{
 							_IsBusy = false;
+							DialogService.HideLoading();
 							DialogService.Alert(Strings.ErrorTitle, Strings.Get("springSecurity.errors.login.fail"));
 							return false;
 						}
@@ -106,6 +108,7 @@ namespace MeldaRa
 					else
 					{
 						_IsBusy = false;
+						DialogService.HideLoading();
 						DialogService.Alert(Strings.ErrorTitle, Strings.Get("registerCommand.username.unique"));
 						return false;
 					}
@@ -113,12 +116,14 @@ namespace MeldaRa
 				else
 				{
 					_IsBusy = false;
+					DialogService.HideLoading();
 					return false;
 				}
 			}
 			catch (Exception e)
 			{
 				_IsBusy = false;
+				DialogService.HideLoading();
 				RxInsights.Report(e);
 				return false;
 			}

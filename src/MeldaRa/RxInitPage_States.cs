@@ -18,7 +18,7 @@ namespace MeldaRa
 			{
 				// Loading runs asynchronously while the machine moves on to StateWaitLoadData,
 				// which does nothing. Only a successful load jumps to StateInit; after an
-				// exception the machine stays waiting.
+				// exception the machine goes to StateFailLoadData, which retries.
 				Device.BeginInvokeOnMainThread(async () =>
 				{
 					try
@@ -41,6 +41,7 @@ namespace MeldaRa
 					catch
 					{
 						DialogService.HideLoading();
+						pState.Goto("StateFailLoadData");
 					}
 
 				});
@@ -60,8 +61,8 @@ namespace MeldaRa
 
 		public int StateFailLoadData(RxState pState, float pTime)
 		{
-			// Without a connection, loading is retried once this state has been active for more
-			// than 5.
+			// Without a connection, or after a failed load, loading is retried once this state has
+			// been active for more than 5.
 			if (pState.GetTimeActive() > 5)
 			{
 				pState.Goto("StateLoadData");			

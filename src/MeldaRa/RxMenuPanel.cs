@@ -470,7 +470,7 @@ namespace MeldaRa
 				this.FadeTo(0, _FADESPEED, Easing.SinOut);
 				
 				_Layout.TranslateTo(lTranslateX, lTranslateY, _FADESPEED, Easing.SinOut);
-				await _Layout.ScaleTo(1, _FADESPEED, Easing.SinOut);
+				await _Layout.ScaleTo(0, _FADESPEED, Easing.SinOut);
 
 				// Hidden only after the animation finishes, so the fade stays visible.
 				this.IsVisible = false;

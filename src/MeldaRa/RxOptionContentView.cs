@@ -87,10 +87,11 @@ namespace MeldaRa
    public Color WindowColor
     { get { return _ContentBkg==null ? Color.Transparent : _ContentBkg.BackgroundColor; }
       set {
-            // The content background, the tab and the content view share one colour so the tab
-            // reads as part of the panel.
+            // The content background, the tab, its fix strip and the content view share one colour
+            // so the tab reads as part of the panel.
             if(_ContentBkg!=null) _ContentBkg.BackgroundColor = value;
             if(_TitleBkg!=null) _TitleBkg.BackgroundColor = value;
+            if(_TitleBkgFix!=null) _TitleBkgFix.BackgroundColor = value;
             if(_ContentView!=null) _ContentView.BackgroundColor = value;
            }
      }

@@ -11,7 +11,7 @@ namespace MeldaRa
     public Action        OnAnimateEnded;
 
     /// <summary>
-    /// Set only by RxTabView.Select(); null until a tab is first chosen.
+    /// Set by RxTabView.Select(); null until a tab is first chosen, and again after UnselectAll.
     /// </summary>
     public RxTabView     Selected;
 
@@ -246,7 +246,8 @@ namespace MeldaRa
 
 
     /// <summary>
-    /// Always returns an empty list; only the side effect of clearing each tab matters.
+    /// Always returns an empty list; only the side effect of clearing each tab matters. No tab is
+    /// current afterwards, so tapping the last one shows its panel again.
     /// </summary>
     public List<RxTabView>  UnselectAll()
     {
@@ -262,6 +263,7 @@ namespace MeldaRa
                    view.Selected = false;
             }
         }
+        Selected = null;
 
         return list;
     }

@@ -202,7 +202,7 @@ namespace MeldaRa
         BackgroundColor = SelectBackgroundColor;
         TextColor       = _SelectTextColor; 
 
-        // This is the only place that updates the hub's current tab.
+        // This is the only place that sets the hub's current tab; UnselectAll clears it.
         HubParent.Selected = this;
     }
 

@@ -176,14 +176,21 @@ namespace MeldaRa
                     // so the user can retry.
                     if (App.Instance.CheckInternet())
                     {
-                        await UserBuffService.CreateNewBuff("ct_mental");
-                        // Refresh the account after creating the challenge so the rest of the app
-                        // sees it before the panel closes.
-                        await AccountService.Instance.Update(AccountService.Instance.Account, true);
-                        Close();
+                        try
+                        {
+                            await UserBuffService.CreateNewBuff("ct_mental");
+                            // Refresh the account after creating the challenge so the rest of the
+                            // app sees it before the panel closes.
+                            await AccountService.Instance.Update(AccountService.Instance.Account, true);
+                            Close();
+                        }
+                        catch (Exception ex)
+                        {
+                            Console.WriteLine(GetType() + ".CreateNewBuff: " + ex);
+                        }
                     }
-                    // If either awaited call throws, this line is never reached and every category
-                    // command stays ignored until _ButtonPressed is reset.
+                    // A failed request is logged and leaves the panel open; the flag is cleared
+                    // either way, so the user can try again.
                     _ButtonPressed = false;
                 }
             });
@@ -195,9 +202,16 @@ namespace MeldaRa
                     _ButtonPressed = true;
                     if (App.Instance.CheckInternet())
                     {
-                        await UserBuffService.CreateNewBuff("ct_social");
-                        await AccountService.Instance.Update(AccountService.Instance.Account, true);
-                        Close();
+                        try
+                        {
+                            await UserBuffService.CreateNewBuff("ct_social");
+                            await AccountService.Instance.Update(AccountService.Instance.Account, true);
+                            Close();
+                        }
+                        catch (Exception ex)
+                        {
+                            Console.WriteLine(GetType() + ".CreateNewBuff: " + ex);
+                        }
                     }
                     _ButtonPressed = false;
                 }
@@ -210,9 +224,16 @@ namespace MeldaRa
                     _ButtonPressed = true;
                     if (App.Instance.CheckInternet())
                     {
-                        await UserBuffService.CreateNewBuff("ct_physical");
-                        await AccountService.Instance.Update(AccountService.Instance.Account, true);
-                        Close();
+                        try
+                        {
+                            await UserBuffService.CreateNewBuff("ct_physical");
+                            await AccountService.Instance.Update(AccountService.Instance.Account, true);
+                            Close();
+                        }
+                        catch (Exception ex)
+                        {
+                            Console.WriteLine(GetType() + ".CreateNewBuff: " + ex);
+                        }
                     }
                     _ButtonPressed = false;
                 }
@@ -225,9 +246,16 @@ namespace MeldaRa
                     _ButtonPressed = true;
                     if (App.Instance.CheckInternet())
                     {
-                        await UserBuffService.CreateNewBuff("ct_attitude");
-                        await AccountService.Instance.Update(AccountService.Instance.Account, true);
-                        Close();
+                        try
+                        {
+                            await UserBuffService.CreateNewBuff("ct_attitude");
+                            await AccountService.Instance.Update(AccountService.Instance.Account, true);
+                            Close();
+                        }
+                        catch (Exception ex)
+                        {
+                            Console.WriteLine(GetType() + ".CreateNewBuff: " + ex);
+                        }
                     }
                     _ButtonPressed = false;
                 }
@@ -240,9 +268,16 @@ namespace MeldaRa
                     _ButtonPressed = true;
                     if (App.Instance.CheckInternet())
                     {
-                        await UserBuffService.CreateNewBuff("ct_lifestyle");
-                        await AccountService.Instance.Update(AccountService.Instance.Account, true);
-                        Close();
+                        try
+                        {
+                            await UserBuffService.CreateNewBuff("ct_lifestyle");
+                            await AccountService.Instance.Update(AccountService.Instance.Account, true);
+                            Close();
+                        }
+                        catch (Exception ex)
+                        {
+                            Console.WriteLine(GetType() + ".CreateNewBuff: " + ex);
+                        }
                     }
                     _ButtonPressed = false;
                 }

@@ -381,7 +381,7 @@ namespace MeldaRa {
         } else {
           // On tablets the trophy column is hidden when no separate trophy image differs from the
           // completed image, so the completed image takes the row alone.
-          _TrophyWindow.IsVisible = _TrophyImage.Source == _CompletedImage.Source ? false : true;
+          _TrophyWindow.IsVisible = _TrophyImage.Source == null || _TrophyImage.Source == _CompletedImage.Source ? false : true;
         }
         _Title.Text = string.Format(Strings.Get("dashboard.completed.welldone"), AccountService.Instance.Account.Username);
         IsVisible = true;
@@ -409,7 +409,7 @@ namespace MeldaRa {
         if (TabHub != null) {
           TabHub.SelectTab("0");
         }
-        await _Window.ScaleTo(1, _FADESPEED, Easing.SinOut);
+        await _Window.ScaleTo(0, _FADESPEED, Easing.SinOut);
         // The view is hidden before it is detached, so it disappears even when there is no parent
         // grid.
         IsVisible = false;

@@ -90,7 +90,8 @@ namespace MeldaRa
                             _ButtonPressed = false;
                         });
                     }
-                    _ButtonPressed = false;
+                    else
+                        _ButtonPressed = false;
                 }
             });
 
@@ -487,7 +488,8 @@ namespace MeldaRa
 
         /// <summary>
         /// The credentials are read from the entries at the moment of the call. The loading
-        /// indicator stays up until the result comes back or an exception is caught.
+        /// indicator stays up until the result comes back, the connection is found missing or an
+        /// exception is caught.
         /// </summary>
         async Task ExecuteSignInUserCommand()
         {
@@ -524,6 +526,8 @@ namespace MeldaRa
                         );
                     }
                 }
+                else
+                    DialogService.HideLoading();
             }
             catch (Exception ex)
             {

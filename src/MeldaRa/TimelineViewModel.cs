@@ -55,8 +55,11 @@ namespace MeldaRa
                 {
                     IsTrophy = true;
 
-                    // The result of this lookup is discarded.
-                    TrophyService.GetTrophy(Data.MessageStr);
+                    Trophy lTrophy = TrophyService.GetTrophy(Data.MessageStr);
+                    if (lTrophy != null)
+                    {
+                        Description = Strings.Get(TrophyService.Convert(lTrophy.Description));
+                    }
 
                     Title = Strings.Get("timeline.achievement");
                 }

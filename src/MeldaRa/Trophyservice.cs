@@ -229,7 +229,7 @@ namespace MeldaRa
 				    {
 					    if (lIt.Value.Key == lUserBuff.Category && lIt.Value.Count == lCompletedCount) 
 					    {
-						    if (Table.ContainsKey(lKey))
+						    if (Table.ContainsKey(lIt.Value.Title))
 						    {
 							    break;
 						    }

@@ -162,29 +162,37 @@ namespace MeldaRa
 			_AcceptCommand = new Command(async (obj) =>
 			{
 				// The flag stays set across every await, so a second tap during the network calls
-				// is ignored. It is cleared even when there is no internet, so the user can tap
-				// again.
+				// is ignored. It is cleared even when there is no internet or a request fails, so
+				// the user can tap again.
 				if (!_ButtonPressed)
 				{
 					_ButtonPressed = true;
 					if (App.Instance.CheckInternet())
 					{
-						await UserBuffService.CompleteCustom();
-						await UserBuffService.CreateNewBuff("");
-						await AccountService.Instance.Update(AccountService.Instance.Account, true);
-						Close();
-						if(_ShareWindow == null)
+						try
 						{
-							_ShareWindow = new ShareCompletion() { IsVisible = false };
+							await UserBuffService.CompleteCustom();
+							await UserBuffService.CreateNewBuff("");
+							await AccountService.Instance.Update(AccountService.Instance.Account, true);
+							Close();
+							if(_ShareWindow == null)
+							{
+								_ShareWindow = new ShareCompletion() { IsVisible = false };
+							}
+							// The share window only opens when a category was passed to Open. It
+							// is placed on the completion grid if one was given, otherwise on the
+							// parent grid.
+							if (_ShareWindow != null && !string.IsNullOrEmpty(_CategoryStr))
+							{
+								// The accept handler's final Close runs on the main thread later,
+								// so this dialog may still be fading when the share window
+								// appears.
+								_ShareWindow.Open(_CompletionGrid != null ? _CompletionGrid : _ParentGrid, _CategoryStr);
+							}
 						}
-						// The share window only opens when a category was passed to Open. It is
-						// placed on the completion grid if one was given, otherwise on the parent
-						// grid.
-						if (_ShareWindow != null && !string.IsNullOrEmpty(_CategoryStr))
+						catch (Exception ex)
 						{
-							// The accept handler's final Close runs on the main thread later, so
-							// this dialog may still be fading when the share window appears.
-							_ShareWindow.Open(_CompletionGrid != null ? _CompletionGrid : _ParentGrid, _CategoryStr);
+							Console.WriteLine(GetType() + ".Accept: " + ex);
 						}
 					}
 					_ButtonPressed = false;
@@ -353,7 +361,7 @@ namespace MeldaRa
 			Device.BeginInvokeOnMainThread(async () =>
 			{
 				this.FadeTo(0, _FADESPEED, Easing.SinOut);
-				await _Window.ScaleTo(1, _FADESPEED, Easing.SinOut);
+				await _Window.ScaleTo(0, _FADESPEED, Easing.SinOut);
 				IsVisible = false;
 
 				if (_ParentGrid != null)
@@ -377,7 +385,7 @@ namespace MeldaRa
 			if (_Title != null)
 			{
 				// Rebuilt with the username, as in the constructor.
-				_Title.Text = String.Format(Strings.Get("dashboard.domyownheading"), AccountService.Instance.Account.Username);
+				_Title.Text = String.Format(Strings.Get("dashboard.domyownheading"), AccountService.Instance.Account?.Username);
 			}
 			if (_Desc != null)
 			{

@@ -40,8 +40,8 @@ namespace MeldaRa
 			catch (Exception ex) {
 				Console.WriteLine ("Profiles.LoadProfiles exception: " + ex);
 				// Load always returns true, even when the fetch fails, so callers cannot use the
-				// result to detect a failure.
-				Table.Clear ();
+				// result to detect a failure. The table is left empty, also after a first load.
+				Table = new Dictionary<string, UserBuff> ();
 			}
 			return true;
 		}

@@ -73,7 +73,7 @@ namespace MeldaRa
 			catch (Exception ex)
 			{
 				Console.WriteLine("Profiles.LoadProfiles exception: " + ex);
-				TimeLineTable.Clear();
+				TimeLineTable = new List<Userlog>();
 			}
 			return true;
 		}
@@ -87,7 +87,7 @@ namespace MeldaRa
 			catch (Exception ex)
 			{
 				Console.WriteLine("Profiles.LoadProfiles exception: " + ex);
-				ReminderTable.Clear();
+				ReminderTable = new List<Userlog>();
 			}
 			return true;
 		} 
@@ -150,19 +150,27 @@ namespace MeldaRa
 						
 				// The list insertion and the event are run on the main thread, since the UI
 				// observes TimeLineTable.
+				// A failed save is only logged; the entry stays in TimeLineTable.
 				Device.BeginInvokeOnMainThread(async() =>
 				{
-					if (IsValidTimeLine(lNewlog.Type))
+					try
 					{
-						// Newest entries go first, so the timeline list stays newest-first.
-						TimeLineTable.Insert(0, lNewlog);
-						await AppDataManager.Manager.SaveUserlogAsync(lNewlog);
-						if (OnTimeLineChanged != null)
-							OnTimeLineChanged(null, new EventArgs());
+						if (IsValidTimeLine(lNewlog.Type))
+						{
+							// Newest entries go first, so the timeline list stays newest-first.
+							TimeLineTable.Insert(0, lNewlog);
+							await AppDataManager.Manager.SaveUserlogAsync(lNewlog);
+							if (OnTimeLineChanged != null)
+								OnTimeLineChanged(null, new EventArgs());
+						}
+						else if (BelmeTix.RxStats.IsEnabled) // we do not log if user has not given permission
+						{
+							await AppDataManager.Manager.SaveUserlogAsync(lNewlog);
+						}
 					}
-					else if (BelmeTix.RxStats.IsEnabled) // we do not log if user has not given permission
+					catch (Exception ex)
 					{
-						await AppDataManager.Manager.SaveUserlogAsync(lNewlog);
+						Console.WriteLine("UserlogService.OnSendString exception: " + ex);
 					}
 				});
 			}

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -30,22 +31,31 @@ namespace MeldaRa.Tests
 		}
 
 		[Fact]
-		public void J07_AResetMailGoesToARegisteredAddress()
+		public void J07_AResetMailGoesToARegisteredAddressOrUsername()
 		{
 			using (var lBackend = new Backend())
 			using (var lPhone = Phone.Start(lBackend.Url))
 			{
 				ToForgottenPassword(lPhone);
-				lPhone.Type("[entry: E-mail address]", "ann@example.org");
-				lPhone.Tap("SEND");
-				lPhone.WaitFor("We have sent you an e-mail with a link to choose a new password.");
-				Assert.DoesNotContain("[entry: E-mail address]", lPhone.Screen);
-				Assert.Contains("reset mail to ann@example.org for ann (account acc_ann, language en)", lBackend.Log);
+				foreach (string lInput in new[] { "ann@example.org", "ann" })
+				{
+					if (lInput == "ann")
+					{
+						lPhone.Tap("BACK TO SIGN IN");
+						lPhone.Tap("Forgotten your password?");
+						lPhone.WaitFor("== PasswordChangePage");
+					}
+					lPhone.Type("[entry: Username or e-mail address]", lInput);
+					lPhone.Tap("SEND");
+					lPhone.WaitFor("We have sent you an e-mail with a link to choose a new password.");
+					Assert.DoesNotContain("[entry: Username or e-mail address]", lPhone.Screen);
+				}
+				Assert.Equal(2, Regex.Matches(lBackend.Log, @"reset mail to ann@example.org for ann \(account acc_ann, language en\)").Count);
 			}
 		}
 
 		[Fact]
-		public void J07_UnknownOrNoAddressIsRefused()
+		public void J07_UnknownOrNoAddressOrNoBackendIsRefused()
 		{
 			using (var lBackend = new Backend())
 			using (var lPhone = Phone.Start(lBackend.Url))
@@ -54,14 +64,22 @@ namespace MeldaRa.Tests
 				lPhone.Tap("SEND");
 				lPhone.WaitFor("[alert] Please enter your e-mail address.", 5);
 				lPhone.Do("ok");
-				foreach (string lInput in new[] { "ann", "nobody@example.org" })
+				foreach (string[] lCase in new[] { new[] { "nobody", "username" }, new[] { "nobody@example.org", "e-mail address" } })
 				{
-					lPhone.Type("[entry: E-mail address]", lInput);
+					lPhone.Type("[entry: Username or e-mail address]", lCase[0]);
 					lPhone.Tap("SEND");
-					lPhone.WaitFor("[alert] This e-mail address is not available.", 5);
+					lPhone.WaitFor("[alert] This " + lCase[1] + " is not available.", 5);
 					lPhone.Do("ok");
 				}
 				Assert.DoesNotContain("reset mail", lBackend.Log);
+
+				// Without the backend the request fails, and the page says so.
+				lBackend.Dispose();
+				lPhone.Type("[entry: Username or e-mail address]", "ann@example.org");
+				lPhone.Tap("SEND");
+				lPhone.WaitFor("[alert] Error | Something went wrong. Please try again.", 10);
+				lPhone.Do("ok");
+				Assert.Contains("[entry: Username or e-mail address]", lPhone.Screen);
 			}
 		}
 
@@ -126,6 +144,23 @@ namespace MeldaRa.Tests
 		}
 
 		[Fact]
+		public void J10_ANewPasswordIsNotTakenAsSavedWhenTheBackendIsGone()
+		{
+			using (var lBackend = new Backend())
+			using (var lPhone = MyAccount(lBackend))
+			{
+				lBackend.Dispose();
+				lPhone.Type("[entry: Current password]", "welcome123");
+				lPhone.Type("[entry: New password]", "newsecret1");
+				lPhone.Type("[entry: Repeat new password]", "newsecret1");
+				lPhone.Tap("Save");
+				lPhone.WaitFor("[alert] Change password | Sign-in failed: check", 5);
+				lPhone.Do("ok");
+				Assert.StartsWith("== MijnAccount", lPhone.Screen);
+			}
+		}
+
+		[Fact]
 		public void J11_DeleteAccountNeedsThePassword()
 		{
 			using (var lBackend = new Backend())
@@ -162,8 +197,15 @@ namespace MeldaRa.Tests
 				{
 					lPhone.ToSignIn();
 					lPhone.SignIn("ann", "welcome123");
+					// The pages of the signed-in account still hear the language change that follows.
+					lPhone.Menu("My account");
+					lPhone.WaitFor("== MijnAccount");
+					lPhone.Tap("Close");
+					lPhone.WaitFor("== MainPage");
 					lPhone.Menu("Sign out");
 					lPhone.WaitFor("== LanguagePage");
+					lPhone.Tap("[img flagfr.png]");
+					Assert.Contains("Choisissez votre langue", lPhone.Screen);
 				}
 				using (var lPhone = Phone.Start(lBackend.Url, lData))
 				{

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -68,6 +69,25 @@ namespace MeldaRa.Tests
 		}
 
 		[Fact]
+		public void J14_ATrophyAlreadyHeldIsNotAwardedAgain()
+		{
+			using (var lBackend = new Backend())
+			{
+				// Ann did a physical and a social buff before and holds the social starter trophy.
+				foreach (string[] lBuff in new[] { new[] { "buff006", "ct_physical" }, new[] { "buff007", "ct_social" } })
+					lBackend.Post("/tables/UserBuff", new { accountid = "acc_ann", buffid = lBuff[0], research = "", Category = lBuff[1], completed = true, passed = false, iscustom = false, bufforder = 2, startdate = "2026-01-01T09:00:00Z", completiondate = "2026-01-01T10:00:00Z", feedback = "" });
+				lBackend.Post("/tables/UserTrophy", new { accountid = "acc_ann", trophyid = "tr_social2", research = "", title = "ctsocial2", date = "2026-01-01T10:00:00Z" });
+				using (var lPhone = BuffOfTheDay(lBackend))
+				{
+					Assert.Contains("SOCIAL", lPhone.Screen);
+					Done(lPhone);
+					Assert.DoesNotContain("Social starter", lPhone.Screen);
+					Assert.Single(Rows(lBackend, "UserTrophy"));
+				}
+			}
+		}
+
+		[Fact]
 		public void J15_ShareOpensTwitterAndFacebookAndNoThanksCloses()
 		{
 			using (var lBackend = new Backend())
@@ -108,6 +128,16 @@ namespace MeldaRa.Tests
 					lPhone.Tap("Attitude");
 					lPhone.WaitFor("ATTITUDE");
 					Assert.Contains("Note three good things", lPhone.Screen);
+
+					// Without the backend a choice fails, and the picker takes the next one.
+					lPhone.Tap("Try another");
+					lPhone.WaitFor("Select a category");
+					lBackend.Dispose();
+					lPhone.Tap("Social");
+					lPhone.Tap("Social");
+					for (int i = 0; i < 50 && Regex.Matches(lPhone.Log, "SelectOwnBuff.CreateNewBuff").Count < 2; i++)
+						System.Threading.Thread.Sleep(100);
+					Assert.Equal(2, Regex.Matches(lPhone.Log, "SelectOwnBuff.CreateNewBuff").Count);
 				}
 			}
 		}

@@ -31,17 +31,18 @@ namespace MeldaRa.Tests
 			{
 				lPhone.ToSignIn();
 				lPhone.Tap("REGISTER");
-				Fill(lPhone, "Carla", "carla@example.org", "secret123", "secret123");
+				// A top-level domain of more than four letters is a valid address too.
+				Fill(lPhone, "Carla", "carla@example.travel", "secret123", "secret123");
 				lPhone.Tap("Yes");
 				lPhone.Tap("I accept the terms of use");
 				lPhone.Tap("REGISTER");
 				lPhone.WaitFor("Welcome Carla");
 
 				JObject lAccount = lBackend.Get("/tables/Account").Children<JObject>().Single(a => (string)a["username"] == "Carla");
-				Assert.Equal("carla@example.org", (string)lAccount["email"]);
+				Assert.Equal("carla@example.travel", (string)lAccount["email"]);
 				Assert.Contains("pfk_smokereu=register.option.yes;", (string)lAccount["preferences"]);
 				Assert.Contains("pfk_drinkereu=antwoord_later;", (string)lAccount["preferences"]);
-				string lEncoded = (string)lBackend.Get("/api/userapi?encodeStr=true&email=" + Base64("carla@example.org") + "&p=" + Base64("secret123"))["value"];
+				string lEncoded = (string)lBackend.Get("/api/userapi?encodeStr=true&email=" + Base64("carla@example.travel") + "&p=" + Base64("secret123"))["value"];
 				Assert.Equal(lEncoded, (string)lAccount["password"]);
 			}
 		}
