@@ -144,7 +144,8 @@ namespace MeldaRa
                             // awaited, and the account update is awaited. On other platforms the
                             // completion and next challenge are awaited first, and the account
                             // update is started without awaiting it. The guard is released either
-                            // way, once the branch finishes.
+                            // way, once the branch finishes; a failed request is logged and, on
+                            // other platforms, shows no share window.
                             if (App.IOS)
                             {
                                 DialogService.HideLoading();
@@ -161,14 +162,31 @@ namespace MeldaRa
                                 // OnAccountChanged.
                                 if (_ShareWindow != null) _ShareWindow.Open(_Layout, _CategoryStr, lImageStr, lTitle, lDesc);
 
-                                await UserBuffService.Complete("");
-                                await UserBuffService.CreateNewBuff("");
-                                await AccountService.Instance.Update(AccountService.Instance.Account, true);
+                                try
+                                {
+                                    await UserBuffService.Complete("");
+                                    await UserBuffService.CreateNewBuff("");
+                                    await AccountService.Instance.Update(AccountService.Instance.Account, true);
+                                }
+                                catch (Exception ex)
+                                {
+                                    Console.WriteLine(GetType() + ".Done: " + ex);
+                                }
                             }
                             else
                             {
-                                await UserBuffService.Complete("");
-                                await UserBuffService.CreateNewBuff("");
+                                try
+                                {
+                                    await UserBuffService.Complete("");
+                                    await UserBuffService.CreateNewBuff("");
+                                }
+                                catch (Exception ex)
+                                {
+                                    Console.WriteLine(GetType() + ".Done: " + ex);
+                                    DialogService.HideLoading();
+                                    _ButtonPressed = false;
+                                    return;
+                                }
 
                                 DialogService.HideLoading();
 

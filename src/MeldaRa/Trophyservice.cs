@@ -251,13 +251,21 @@ namespace MeldaRa
 					};
 				RxStats.LogTimeline("trophyobtained", lTrophy.Title, "", "", "", "");
 				// Saving runs on the UI thread and finishes after this method returns, so the
-				// local table updates later than the returned title.
+				// local table updates later than the returned title. A failed save is logged and
+				// leaves the table as it was.
 				Device.BeginInvokeOnMainThread(async () =>
 				{   //run on ui thread
-					await AppDataManager.Manager.SaveUserTrophyAsync(lUserTrophy);
-					// Stored under the title as key, the same form the ContainsKey checks above
-					// use.
-					Table[lUserTrophy.Title] = lUserTrophy;
+					try
+					{
+						await AppDataManager.Manager.SaveUserTrophyAsync(lUserTrophy);
+						// Stored under the title as key, the same form the ContainsKey checks
+						// above use.
+						Table[lUserTrophy.Title] = lUserTrophy;
+					}
+					catch (Exception e)
+					{
+						Console.WriteLine("UserTrophyService.GetValidTrophyKey exception: " + e);
+					}
 				});
 				return lTrophy.Title;
 			}

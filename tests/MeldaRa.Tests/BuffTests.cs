@@ -128,16 +128,29 @@ namespace MeldaRa.Tests
 					lPhone.Tap("Attitude");
 					lPhone.WaitFor("ATTITUDE");
 					Assert.Contains("Note three good things", lPhone.Screen);
+				}
+			}
+		}
 
-					// Without the backend a choice fails, and the picker takes the next one.
-					lPhone.Tap("Try another");
-					lPhone.WaitFor("Select a category");
-					lBackend.Dispose();
-					lPhone.Tap("Social");
-					lPhone.Tap("Social");
-					for (int i = 0; i < 50 && Regex.Matches(lPhone.Log, "SelectOwnBuff.CreateNewBuff").Count < 2; i++)
+		[Fact]
+		public void J14_J16_WithoutTheBackendDoneAndAChoiceFailAndCanBeTriedAgain()
+		{
+			using (var lBackend = new Backend())
+			using (var lPhone = BuffOfTheDay(lBackend))
+			{
+				lBackend.Dispose();
+				lPhone.Tap("Done");
+				lPhone.Tap("Done");
+				Assert.DoesNotContain("Well done ann!", lPhone.Screen);
+				lPhone.Tap("Try another");
+				lPhone.WaitFor("Select a category");
+				lPhone.Tap("Social");
+				lPhone.Tap("Social");
+				foreach (string lFailure in new[] { "MainPageBrainBuff.Done", "SelectOwnBuff.CreateNewBuff" })
+				{
+					for (int i = 0; i < 50 && Regex.Matches(lPhone.Log, lFailure).Count < 2; i++)
 						System.Threading.Thread.Sleep(100);
-					Assert.Equal(2, Regex.Matches(lPhone.Log, "SelectOwnBuff.CreateNewBuff").Count);
+					Assert.Equal(2, Regex.Matches(lPhone.Log, lFailure).Count);
 				}
 			}
 		}
