@@ -149,8 +149,8 @@ namespace MeldaRa
 				};
 						
 				// The list insertion and the event are run on the main thread, since the UI
-				// observes TimeLineTable.
-				// A failed save is only logged; the entry stays in TimeLineTable.
+				// observes TimeLineTable. A failed save is only logged; the entry stays in
+				// TimeLineTable.
 				Device.BeginInvokeOnMainThread(async() =>
 				{
 					try

@@ -27,11 +27,8 @@ namespace BelmeTix.Droid
 
             if (Control != null)
             {
-                if (Control != null)
-                {
-                    Control.SetBackgroundColor(Android.Graphics.Color.White);
-                    Control.SetTextColor(Android.Graphics.Color.Rgb(20, 20, 20));
-                }
+                Control.SetBackgroundColor(Android.Graphics.Color.White);
+                Control.SetTextColor(Android.Graphics.Color.Rgb(20, 20, 20));
             }
         }
     }
